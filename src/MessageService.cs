@@ -1,4 +1,3 @@
-using TellaRio.Funktion_Settings;
 using System.Threading.Tasks;
 using System.Windows;
 

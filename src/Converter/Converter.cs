@@ -6,7 +6,6 @@ using System.Windows.Media;
 using System.Windows;
 using System.Windows.Controls;
 using MaterialDesignThemes.Wpf;
-using static TellaRio.ViewModels.MVVM_LaserViewModel;
 using TellaRio.Enums;
 using TellaRio.ViewModels;
 using TellaRio.Interfaces;

@@ -1,4 +1,4 @@
-using TellaRio.Model.Common.DataStructures;
+using static TellaRio.Model.Common.DataStructures;
 
 namespace TellaRio.Interfaces
 {

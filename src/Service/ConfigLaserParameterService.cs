@@ -3,10 +3,7 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using TellaRio.Model;
 using TellaRio.Model.Common;
-using TellaRio.Model.Common.DataStructures;
-using TellaRio.Model.Comm.Messages;
-using TellaRio.Model.Comm.Queries;
-using TellaRio.Model.Comm.Configurations;
+using static TellaRio.Model.Common.DataStructures;
 using TellaRio.ViewModels;
 
 namespace TellaRio.Service

@@ -1,6 +1,5 @@
 using TellaRio.Mediator.Mediator;
 using TellaRio.Mediator.Subscriber;
-using TellaRio.Sources.GUISettings;
 using System.ComponentModel;
 using System.IO.Ports;
 

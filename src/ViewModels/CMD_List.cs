@@ -1,6 +1,5 @@
 using CommunityToolkit.Mvvm.ComponentModel;
 using OxyPlot;
-using TellaRio.Communication;
 using System;
 using System.CodeDom;
 using System.Collections.Generic;

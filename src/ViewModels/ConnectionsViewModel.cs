@@ -19,7 +19,7 @@ using TellaRio.Source;
 using TellaRio.Commands;
 using TellaRio.Service;
 using TellaRio.Model;
-using TellaRio.Model.Common.DataStructures;
+using static TellaRio.Model.Common.DataStructures;
 using TellaRio.Interfaces;
 using TellaRio.Mediator;
 using TellaRio.Mediator.Mediator;

@@ -13,7 +13,6 @@ using System.Timers;
 using System.Windows.Data;
 using System.Data;
 using System.Threading.Tasks;
-using TellaRio.ViewModels.TableVM;
 
 namespace TellaRio.ViewModels
 {

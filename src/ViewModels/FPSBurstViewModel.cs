@@ -15,7 +15,6 @@ using MaterialDesignThemes.Wpf;
 using TellaRio.Commands;
 using TellaRio.Mediator.Mediator;
 using TellaRio.Mediator.Subscriber;
-using TellaRio.ViewModels.Config;
 using TellaRio.Model.Common;
 using TellaRio.Helper;
 

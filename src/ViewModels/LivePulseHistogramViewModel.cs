@@ -9,7 +9,6 @@ using TellaRio.Mediator.Subscriber;
 using TellaRio.Model.Common;
 using TellaRio.Model.Export;
 using TellaRio.Services.Export;
-using TellaRio.Themes.Styles;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;

@@ -7,7 +7,7 @@ using TellaRio.Mediator.Mediator;
 using TellaRio.Mediator.Subscriber;
 using TellaRio.Messages;
 using TellaRio.Model.Common;
-using TellaRio.Model.Common.DataStructures;
+using static TellaRio.Model.Common.DataStructures;
 using TellaRio.Views;
 using System;
 using System.Collections.Generic;
@@ -1265,7 +1265,7 @@ namespace TellaRio.ViewModels
             // because both setters call Stop on it.
             SHTDelayProgressTimer = new StdTimer();
             ConfigureShutterDelayProgressbarTimer();
-            _mediator = Mediator.SingeltonMediator.GetGetMediator();
+            _mediator = Mediator.Mediator.SingeltonMediator.GetGetMediator();
             subscriber2 = new Subscriber2(_mediator, CmdSourceViewModel.MAINWINDOW_VM);
             subscriber2.CMD_Response += CmdResponseEvent;
             SingleCommandList = new CommandQue();

@@ -1,9 +1,8 @@
 using CommunityToolkit.Mvvm.ComponentModel;
-using TellaRio.Common;
 using TellaRio.Interfaces;
 using TellaRio.Mediator.Mediator;
 using TellaRio.Mediator.Subscriber;
-using TellaRio.Model.Common.DataStructures;
+using static TellaRio.Model.Common.DataStructures;
 using System;
 using System.ComponentModel;
 using System.Linq;

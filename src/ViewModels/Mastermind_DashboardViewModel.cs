@@ -14,8 +14,6 @@ using System.Windows.Media;
 using System.Windows.Threading;
 using CommunityToolkit.Mvvm.Messaging;
 using TellaRio.Commands;
-using TellaRio.Commands.Common.DataStructures;
-using TellaRio.Extensions;
 using TellaRio.Helper;
 using TellaRio.Interfaces;
 using TellaRio.Mediator;
@@ -23,12 +21,11 @@ using TellaRio.Mediator.Mediator;
 using TellaRio.Mediator.Subscriber;
 using TellaRio.Messages;
 using TellaRio.Model;
-using TellaRio.Model.Common.DataStructures;
-using TellaRio.Model.ExplorerDashboardModel;
+using static TellaRio.Model.Common.DataStructures;
+using static TellaRio.Model.ExplorerDashboardModel;
 using TellaRio.Service;
 using TellaRio.Source;
 using TellaRio.Views;
-using TellaRio.Views.ExplorerView.SubViews;
 
 namespace TellaRio.ViewModels
 {

@@ -1,13 +1,6 @@
 using System.ComponentModel;
 using System.Windows.Threading;
-using TellaRio.Models;
 using TellaRio.Services;
-using TellaRio.Singleton_classes;
-using TellaRio.UserControls.Dialogs;
-using TellaRio.Utilities.Instruments_Operations;
-using TellaRio.Utilities.Json_Operations;
-using TellaRio.Utilities.Logs;
-using TellaRio.Utilities.Plotting;
 
 namespace TellaRio.ViewModels
 {

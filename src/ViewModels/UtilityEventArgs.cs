@@ -1,4 +1,3 @@
-using TellaRio.Communication;
 using System;
 
 namespace TellaRio.ViewModels

@@ -59,7 +59,7 @@ namespace TellaRio.Views
                                IntPtr lParam, ref bool handled)
         {
             return WindowDpiHelper.HandleWndProc(hwnd, msg, wParam, lParam, ref handled,
-                                                 onDpiChanged: (dpiX, dpiY) =>
+                                                 dpiChangedCallback: (dpiX, dpiY) =>
                                                  {
                                                      _currentDpiScaleX = dpiX;
                                                      _currentDpiScaleY = dpiY;

@@ -7,7 +7,6 @@ using System.Windows.Input;
 using System.Windows.Interop;
 using TellaRio.Helpers;
 using MaterialDesignThemes.Wpf;
-using TellaRio.TCSPC;
 
 using Application = System.Windows.Application;
 using Cursors = System.Windows.Input.Cursors;

@@ -1,4 +1,4 @@
-using TellaRio.Model.Common.DataStructures;
+using static TellaRio.Model.Common.DataStructures;
 using TellaRio.ViewModels;
 using System;
 using System.Collections.Generic;
@@ -8,7 +8,7 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Threading;
-using TellaRio.Model.ExplorerDashboardModel;
+using static TellaRio.Model.ExplorerDashboardModel;
 using MaterialDesignThemes.Wpf;
 using TellaRio.Helper;
 using Xceed.Wpf.Toolkit;

@@ -8,7 +8,7 @@ using System.Windows.Input;
 using System.Windows.Media.Effects;
 using System.Windows.Threading;
 using TellaRio.Model.Common;
-using TellaRio.Model.Common.DataStructures;
+using static TellaRio.Model.Common.DataStructures;
 using TellaRio.ViewModels;
 
 

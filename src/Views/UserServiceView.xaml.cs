@@ -1,5 +1,5 @@
 using TellaRio.Helper;
-using TellaRio.Model.Common.DataStructures;
+using static TellaRio.Model.Common.DataStructures;
 using TellaRio.ViewModels;
 using System;
 using System.Windows;

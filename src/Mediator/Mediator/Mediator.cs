@@ -1,5 +1,4 @@
-using TellaRio.Model.Common.DataStructures;
-using TellaRio.Model.DataStructures;
+using static TellaRio.Model.Common.DataStructures;
 using TellaRio.ViewModels;
 using System;
 using System.Collections.Generic;

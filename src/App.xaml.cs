@@ -1,0 +1,8 @@
+using System.Windows;
+
+namespace TellaRio
+{
+    public partial class App : Application
+    {
+    }
+}
