@@ -224,8 +224,8 @@ namespace TellaRio.ViewModels
             // through ServiceModeState.
             UserModeStateIcon = MaterialDesignThemes.Wpf.PackIconKind.SecurityLock;
 
-            OkCommand = new DelegateCommand((o) => Ok?.Invoke(this, EventArgs.Empty));
-            CancelCommand = new DelegateCommand((c) => Cancel?.Invoke(this, EventArgs.Empty));
+            OkCommand = new RelayCommand((o) => Ok?.Invoke(this, EventArgs.Empty));
+            CancelCommand = new RelayCommand((c) => Cancel?.Invoke(this, EventArgs.Empty));
 
             SingleCommandList = new CommandQue();
             // The mediator is shared, so replies for other view models also reach this subscriber

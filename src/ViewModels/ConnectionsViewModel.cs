@@ -976,7 +976,7 @@ namespace TellaRio.ViewModels
 
             StartCommunicationThread();
 
-            OpenDialogCommand = new DelegateCommand(o =>
+            OpenDialogCommand = new RelayCommand(o =>
             {
                 OpenKeyLockDialog?.Invoke(this, true);
             });
@@ -1026,8 +1026,8 @@ namespace TellaRio.ViewModels
         }
         private void TriggerMainViewStatusUpdate()
         {
-            SingleDeviceSettingsCommandQueue.Add(0, CmdSourceViewModel.MAIN_VM, null, Cmdl.GetCmd(eCMD.GET_OPERATION_CONDITION_STATUS));
-            SingleDeviceSettingsCommandQueue.Add(0, CmdSourceViewModel.MAIN_VM, null, Cmdl.GetCmd(eCMD.GET_EVENT_CONDITION_STATUS));
+            SingleDeviceSettingsCommandQueue.Add(0, CmdSourceViewModel.MAINWINDOW_VM, null, Cmdl.GetCmd(eCMD.GET_OPERATION_CONDITION_STATUS));
+            SingleDeviceSettingsCommandQueue.Add(0, CmdSourceViewModel.MAINWINDOW_VM, null, Cmdl.GetCmd(eCMD.GET_EVENT_CONDITION_STATUS));
             SingleCommandPublisher.PublishCommandQue(SingleDeviceSettingsCommandQueue, Topic.SINGLE_COMMAND_QUE);
             SingleDeviceSettingsCommandQueue.ClearAll();
         }
@@ -1213,7 +1213,7 @@ namespace TellaRio.ViewModels
             cmdQue.ClearAll();
             myPort.WaitForResponse(false);
             CMD_Result IDN = new CMD_Result("*idn?", "*idn?");
-            cmdQue.Add(0, CmdSourceViewModel.MAIN_VM, 1, IDN);        }
+            cmdQue.Add(0, CmdSourceViewModel.MAINWINDOW_VM, 1, IDN);        }
         private void OnCommandProcessed(object sender, EventArgs e)
         {
             //Helper function to ensure command spacing of 300ms  

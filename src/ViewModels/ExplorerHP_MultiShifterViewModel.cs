@@ -327,9 +327,9 @@ namespace TellaRio.ViewModels
         {
             // The event condition query goes first. Its reply drives IsShifting and the progress
             // display.
-            SingleCommandList.Add(ShowOn.EventStatus_Control, CmdSourceViewModel.MULTI_SPOT_SHIFTER_VIEW, null, Cmdl.GetCmd(eCMD.GET_EVENT_CONDITION_STATUS));              //send SHIFTING check
+            SingleCommandList.Add(ShowOn.EventStatus_Control, CmdSourceViewModel.EXPLORER_HP_MULTISPOTSHIFTER_VM, null, Cmdl.GetCmd(eCMD.GET_EVENT_CONDITION_STATUS));              //send SHIFTING check
             // The target spot is sent as text; SetSpot starts at 1.
-            SingleCommandList.Add(ShowOn.None, CmdSourceViewModel.MULTI_SPOT_SHIFTER_VIEW, null, Cmdl.SetCmdPar(eCMD.SET_THG_SHIF_SPOT, "", ""), SetSpot.ToString());
+            SingleCommandList.Add(ShowOn.None, CmdSourceViewModel.EXPLORER_HP_MULTISPOTSHIFTER_VM, null, Cmdl.SetCmdPar(eCMD.SET_THG_SHIF_SPOT, "", ""), SetSpot.ToString());
             SingleCommandPublisher.PublishCommandQue(SingleCommandList, Topic.SINGLE_COMMAND_QUE);
             SingleCommandList.ClearAll();
         }
@@ -340,8 +340,8 @@ namespace TellaRio.ViewModels
             {
                 // A mode query followed by a set to 1 (on), published as one batch from a pool
                 // thread.
-                SingleCommandList.Add(ShowOn.None, CmdSourceViewModel.MULTI_SPOT_SHIFTER_VIEW, null, Cmdl.GetCmd(eCMD.GET_THG_SHIFTER_MODE));              //send SHIFTER ON OFF control
-                SingleCommandList.Add(ShowOn.None, CmdSourceViewModel.MULTI_SPOT_SHIFTER_VIEW, null, Cmdl.SetCmdPar(eCMD.SET_THG_SHIFTER_MODE, "", ""), Convert.ToString(1));
+                SingleCommandList.Add(ShowOn.None, CmdSourceViewModel.EXPLORER_HP_MULTISPOTSHIFTER_VM, null, Cmdl.GetCmd(eCMD.GET_THG_SHIFTER_MODE));              //send SHIFTER ON OFF control
+                SingleCommandList.Add(ShowOn.None, CmdSourceViewModel.EXPLORER_HP_MULTISPOTSHIFTER_VM, null, Cmdl.SetCmdPar(eCMD.SET_THG_SHIFTER_MODE, "", ""), Convert.ToString(1));
                 SingleCommandPublisher.PublishCommandQue(SingleCommandList, Topic.SINGLE_COMMAND_QUE);
                 SingleCommandList.ClearAll();
             });
@@ -353,8 +353,8 @@ namespace TellaRio.ViewModels
             await Task.Run(() =>
             {
                 // Same batch as enabling, with 0 (off).
-                SingleCommandList.Add(ShowOn.None, CmdSourceViewModel.MULTI_SPOT_SHIFTER_VIEW, null, Cmdl.GetCmd(eCMD.GET_THG_SHIFTER_MODE));              //send SHIFTER ON OFF control
-                SingleCommandList.Add(ShowOn.None, CmdSourceViewModel.MULTI_SPOT_SHIFTER_VIEW, null, Cmdl.SetCmdPar(eCMD.SET_THG_SHIFTER_MODE, "", ""), Convert.ToString(0));
+                SingleCommandList.Add(ShowOn.None, CmdSourceViewModel.EXPLORER_HP_MULTISPOTSHIFTER_VM, null, Cmdl.GetCmd(eCMD.GET_THG_SHIFTER_MODE));              //send SHIFTER ON OFF control
+                SingleCommandList.Add(ShowOn.None, CmdSourceViewModel.EXPLORER_HP_MULTISPOTSHIFTER_VM, null, Cmdl.SetCmdPar(eCMD.SET_THG_SHIFTER_MODE, "", ""), Convert.ToString(0));
                 SingleCommandPublisher.PublishCommandQue(SingleCommandList, Topic.SINGLE_COMMAND_QUE);
                 SingleCommandList.ClearAll();
             });
@@ -415,7 +415,7 @@ namespace TellaRio.ViewModels
         private void AddGetSpotHoursCMDToQue (uint spot)
         {
 
-            SingleCommandList.Add(ShowOn.None, CmdSourceViewModel.MULTI_SPOT_SHIFTER_VIEW, null, Cmdl.SetCmdPar(eCMD.GET_THG_SHIFTER_SPOT_HOURS, "", ""), spot.ToString());
+            SingleCommandList.Add(ShowOn.None, CmdSourceViewModel.EXPLORER_HP_MULTISPOTSHIFTER_VM, null, Cmdl.SetCmdPar(eCMD.GET_THG_SHIFTER_SPOT_HOURS, "", ""), spot.ToString());
         }
         private void GetSpotHours()
         {

@@ -11,7 +11,8 @@ namespace TellaRio.ViewModels
     }
 
     /// <summary>
-    /// Stored as ushort with implicit values 0 to 6. EVERYTIME is 0 and therefore the default.
+    /// Stored as ushort. EVERYTIME is 0 and therefore the default; StartUp and Ranger are single bits
+    /// so they combine, and the last names stand for the members they are set to.
     /// </summary>
     public enum ShowOn : ushort
     {
@@ -21,7 +22,24 @@ namespace TellaRio.ViewModels
         APORT, //Flasch
         STATUS,
         SETTINGS,
-        SERVICE
+        SERVICE,
+        CMD_UNKNOWN,
+        CONTROLLER,
+        LASER_INTEGRATION,
+        None,
+        SuppressSending,
+        ShowOnResponse,
+        EventStatus_Control,
+        StartUp = 0x4000,
+        Ranger = 0x8000,
+        ALL_PAGES = EVERYTIME,
+        ALL = EVERYTIME,
+        ShowOnAll = EVERYTIME,
+        CONSOLE = TERMINAL,
+        SERVICE_PAGE_ONLY = SERVICE,
+        SHOW_ON_STATUS_BAR = STATUS,
+        STATUS_BIT_VIEWER = STATUS,
+        CONTENTPRODSETTINGS = SETTINGS
     }
 
     /// <summary>

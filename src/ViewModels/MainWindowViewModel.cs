@@ -1250,7 +1250,7 @@ namespace TellaRio.ViewModels
             WeakReferenceMessenger.Default.Register<TourStepChangedMessage>(this, OnTourStepChanged);
             TourManager.Instance.TourClosed += OnTourClosed;
             OpenStatusBitViewerCommand = new RelayCommand(OpenStatusBitViewerWindow);
-            OpenDialogCommand = new DelegateCommand(o =>
+            OpenDialogCommand = new RelayCommand(o =>
             {
                 OpenDialog?.Invoke(this, EventArgs.Empty);
             });
@@ -1533,13 +1533,13 @@ namespace TellaRio.ViewModels
 
             if (SystemStatus.GetLaserClass() == eLaserClass.RANGER)
             {
-                // These requests are tagged SERVICEMODE_VM, not MAINWINDOW_VM. Non-RANGER classes
+                // These requests are tagged SERVICE_VM, not MAINWINDOW_VM. Non-RANGER classes
                 // send nothing.
-                SingleCommandList.Add(ShowOn.CMD_UNKNOWN, CmdSourceViewModel.SERVICEMODE_VM, null, Cmdl.GetCmd(eCMD.GET_PWREG_MAX_POWER));
-                SingleCommandList.Add(ShowOn.CMD_UNKNOWN, CmdSourceViewModel.SERVICEMODE_VM, null, Cmdl.GetCmd(eCMD.GET_PWREG_MIN_POWER));
-                SingleCommandList.Add(ShowOn.CMD_UNKNOWN, CmdSourceViewModel.SERVICEMODE_VM, null, Cmdl.GetCmd(eCMD.GET_LASER_OPERATION_MODE));
-                SingleCommandList.Add(ShowOn.CMD_UNKNOWN, CmdSourceViewModel.SERVICEMODE_VM, null, Cmdl.GetCmd(eCMD.GET_LASER_OPERATION_MODE));
-                SingleCommandList.Add(ShowOn.CMD_UNKNOWN, CmdSourceViewModel.SERVICEMODE_VM, null, Cmdl.GetCmd(eCMD.GET_LASER_OPERATION_MODE));
+                SingleCommandList.Add(ShowOn.CMD_UNKNOWN, CmdSourceViewModel.SERVICE_VM, null, Cmdl.GetCmd(eCMD.GET_PWREG_MAX_POWER));
+                SingleCommandList.Add(ShowOn.CMD_UNKNOWN, CmdSourceViewModel.SERVICE_VM, null, Cmdl.GetCmd(eCMD.GET_PWREG_MIN_POWER));
+                SingleCommandList.Add(ShowOn.CMD_UNKNOWN, CmdSourceViewModel.SERVICE_VM, null, Cmdl.GetCmd(eCMD.GET_LASER_OPERATION_MODE));
+                SingleCommandList.Add(ShowOn.CMD_UNKNOWN, CmdSourceViewModel.SERVICE_VM, null, Cmdl.GetCmd(eCMD.GET_LASER_OPERATION_MODE));
+                SingleCommandList.Add(ShowOn.CMD_UNKNOWN, CmdSourceViewModel.SERVICE_VM, null, Cmdl.GetCmd(eCMD.GET_LASER_OPERATION_MODE));
                 SingleCommandPublisher.PublishCommandQue(SingleCommandList, Topic.SINGLE_COMMAND_QUE);
                 SingleCommandList.ClearAll();
             }

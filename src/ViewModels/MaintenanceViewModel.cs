@@ -307,45 +307,45 @@ namespace TellaRio.ViewModels
                 MaintenanceCommandQue.Add(ShowOn.CONTROLLER, CmdSourceViewModel.RANGER_TWOSPOTSHIFTER_VM, null, Cmdl.GetCmd(eCMD.GET_EVENT_CONDITION_STATUS));
                 MaintenanceCommandQue.Add(ShowOn.CONTROLLER, CmdSourceViewModel.RANGER_TWOSPOTSHIFTER_VM, null, Cmdl.GetCmd(eCMD.GET_USER));
 
-                MaintenanceCommandQue.Add(ShowOn.CONTROLLER, CmdSourceViewModel.RANGER_MULTISHIFTER_VM, null, Cmdl.GetCmd(eCMD.GET_SESAM_SHIFTER_MODE));
-                MaintenanceCommandQue.Add(ShowOn.CONTROLLER, CmdSourceViewModel.RANGER_MULTISHIFTER_VM, null, Cmdl.GetCmd(eCMD.GET_SESAM_MAXSPOT));
-                MaintenanceCommandQue.Add(ShowOn.CONTROLLER, CmdSourceViewModel.RANGER_MULTISHIFTER_VM, null, Cmdl.GetCmd(eCMD.GET_SESAM_ACTUAL_SPOT));
-                MaintenanceCommandQue.Add(ShowOn.CONTROLLER, CmdSourceViewModel.RANGER_MULTISHIFTER_VM, null, Cmdl.GetCmd(eCMD.GET_EVENT_CONDITION_STATUS));
-                MaintenanceCommandQue.Add(ShowOn.CONTROLLER, CmdSourceViewModel.RANGER_MULTISHIFTER_VM, null, Cmdl.GetCmd(eCMD.GET_USER));
+                MaintenanceCommandQue.Add(ShowOn.CONTROLLER, CmdSourceViewModel.RANGER_MULTISPOTSHIFTER_VM, null, Cmdl.GetCmd(eCMD.GET_SESAM_SHIFTER_MODE));
+                MaintenanceCommandQue.Add(ShowOn.CONTROLLER, CmdSourceViewModel.RANGER_MULTISPOTSHIFTER_VM, null, Cmdl.GetCmd(eCMD.GET_SESAM_MAXSPOT));
+                MaintenanceCommandQue.Add(ShowOn.CONTROLLER, CmdSourceViewModel.RANGER_MULTISPOTSHIFTER_VM, null, Cmdl.GetCmd(eCMD.GET_SESAM_ACTUAL_SPOT));
+                MaintenanceCommandQue.Add(ShowOn.CONTROLLER, CmdSourceViewModel.RANGER_MULTISPOTSHIFTER_VM, null, Cmdl.GetCmd(eCMD.GET_EVENT_CONDITION_STATUS));
+                MaintenanceCommandQue.Add(ShowOn.CONTROLLER, CmdSourceViewModel.RANGER_MULTISPOTSHIFTER_VM, null, Cmdl.GetCmd(eCMD.GET_USER));
 
-                MaintenanceCommandQue.Add(ShowOn.CONTROLLER, CmdSourceViewModel.USERSERVICE_VM, null, Cmdl.GetCmd(eCMD.GET_POWER_NOISE_IR));
-                MaintenanceCommandQue.Add(ShowOn.CONTROLLER, CmdSourceViewModel.USERSERVICE_VM, null, Cmdl.GetCmd(eCMD.GET_POWER_NOISE_UV));
+                MaintenanceCommandQue.Add(ShowOn.CONTROLLER, CmdSourceViewModel.USER_SERVICE_VM, null, Cmdl.GetCmd(eCMD.GET_POWER_NOISE_IR));
+                MaintenanceCommandQue.Add(ShowOn.CONTROLLER, CmdSourceViewModel.USER_SERVICE_VM, null, Cmdl.GetCmd(eCMD.GET_POWER_NOISE_UV));
 
-                MaintenanceCommandQue.Add(ShowOn.CONTROLLER, CmdSourceViewModel.USERSERVICE_VM, null, Cmdl.GetCmd(eCMD.GET_GAIN_UV));
+                MaintenanceCommandQue.Add(ShowOn.CONTROLLER, CmdSourceViewModel.USER_SERVICE_VM, null, Cmdl.GetCmd(eCMD.GET_GAIN_UV));
             }
 
             // Condition Maintanance Command List for HP; RANGER maintanance list was established before
             else if ((SystemStatus.GetLaserClass() == eLaserClass.HP) || (SystemStatus.GetLaserClass() == eLaserClass.EONE))
             {
-                MaintenanceCommandQue.Add(ShowOn.CONTROLLER, CmdSourceViewModel.USERSERVICE_VM, null, Cmdl.GetCmd(eCMD.GET_PENER_REFVOLT_CNTS));
-                MaintenanceCommandQue.Add(ShowOn.CONTROLLER, CmdSourceViewModel.USERSERVICE_VM, null, Cmdl.GetCmd(eCMD.GET_READ_QSW_CNTS));
+                MaintenanceCommandQue.Add(ShowOn.CONTROLLER, CmdSourceViewModel.USER_SERVICE_VM, null, Cmdl.GetCmd(eCMD.GET_PENER_REFVOLT_CNTS));
+                MaintenanceCommandQue.Add(ShowOn.CONTROLLER, CmdSourceViewModel.USER_SERVICE_VM, null, Cmdl.GetCmd(eCMD.GET_READ_QSW_CNTS));
 
 
                 // These flags come from the shifter type responses. EONE never queries a shifter
                 // type, so both stay false there unless set earlier.
                 if (UnitHasMultiSpotShifter)
                 {
-                    MaintenanceCommandQue.Add(ShowOn.CONTROLLER, CmdSourceViewModel.EXPLORERHP_MULTISHIFTER_VM, null, Cmdl.GetCmd(eCMD.GET_THG_SHIFTER_MODE));
-                    MaintenanceCommandQue.Add(ShowOn.CONTROLLER, CmdSourceViewModel.EXPLORERHP_MULTISHIFTER_VM, null, Cmdl.GetCmd(eCMD.GET_THG_MAXSPOT));
-                    MaintenanceCommandQue.Add(ShowOn.CONTROLLER, CmdSourceViewModel.EXPLORERHP_MULTISHIFTER_VM, null, Cmdl.GetCmd(eCMD.GET_THG_ACTUAL_SPOT));
-                    MaintenanceCommandQue.Add(ShowOn.CONTROLLER, CmdSourceViewModel.EXPLORERHP_MULTISHIFTER_VM, null, Cmdl.GetCmd(eCMD.GET_EVENT_CONDITION_STATUS));
-                    MaintenanceCommandQue.Add(ShowOn.CONTROLLER, CmdSourceViewModel.EXPLORERHP_MULTISHIFTER_VM, null, Cmdl.GetCmd(eCMD.GET_USER));
+                    MaintenanceCommandQue.Add(ShowOn.CONTROLLER, CmdSourceViewModel.EXPLORER_HP_MULTISPOTSHIFTER_VM, null, Cmdl.GetCmd(eCMD.GET_THG_SHIFTER_MODE));
+                    MaintenanceCommandQue.Add(ShowOn.CONTROLLER, CmdSourceViewModel.EXPLORER_HP_MULTISPOTSHIFTER_VM, null, Cmdl.GetCmd(eCMD.GET_THG_MAXSPOT));
+                    MaintenanceCommandQue.Add(ShowOn.CONTROLLER, CmdSourceViewModel.EXPLORER_HP_MULTISPOTSHIFTER_VM, null, Cmdl.GetCmd(eCMD.GET_THG_ACTUAL_SPOT));
+                    MaintenanceCommandQue.Add(ShowOn.CONTROLLER, CmdSourceViewModel.EXPLORER_HP_MULTISPOTSHIFTER_VM, null, Cmdl.GetCmd(eCMD.GET_EVENT_CONDITION_STATUS));
+                    MaintenanceCommandQue.Add(ShowOn.CONTROLLER, CmdSourceViewModel.EXPLORER_HP_MULTISPOTSHIFTER_VM, null, Cmdl.GetCmd(eCMD.GET_USER));
                 }
 
                 if (UnitHas2SpotShifter)
                 {
-                    MaintenanceCommandQue.Add(ShowOn.CONTROLLER, CmdSourceViewModel.EXPLORERHP_TWOSPOTSHIFTER_VM, null, Cmdl.GetCmd(eCMD.GET_THG_SHIFTER_MIN_HOURS));
-                    MaintenanceCommandQue.Add(ShowOn.CONTROLLER, CmdSourceViewModel.EXPLORERHP_TWOSPOTSHIFTER_VM, null, Cmdl.GetCmd(eCMD.GET_DIODE1_ON_HOURS));
-                    MaintenanceCommandQue.Add(ShowOn.CONTROLLER, CmdSourceViewModel.EXPLORERHP_TWOSPOTSHIFTER_VM, null, Cmdl.GetCmd(eCMD.GET_THG_SHIFTER_MODE));
-                    MaintenanceCommandQue.Add(ShowOn.CONTROLLER, CmdSourceViewModel.EXPLORERHP_TWOSPOTSHIFTER_VM, null, Cmdl.GetCmd(eCMD.GET_THG_SHIFTER_SHIFTED));
-                    MaintenanceCommandQue.Add(ShowOn.CONTROLLER, CmdSourceViewModel.EXPLORERHP_TWOSPOTSHIFTER_VM, null, Cmdl.GetCmd(eCMD.GET_ACTUAL_THG_TEMP_COUNTS));
-                    MaintenanceCommandQue.Add(ShowOn.CONTROLLER, CmdSourceViewModel.EXPLORERHP_TWOSPOTSHIFTER_VM, null, Cmdl.GetCmd(eCMD.GET_EVENT_CONDITION_STATUS));
-                    MaintenanceCommandQue.Add(ShowOn.CONTROLLER, CmdSourceViewModel.EXPLORERHP_TWOSPOTSHIFTER_VM, null, Cmdl.GetCmd(eCMD.GET_USER));
+                    MaintenanceCommandQue.Add(ShowOn.CONTROLLER, CmdSourceViewModel.EXPLORER_HP_TWOSPOTSHIFTER_VM, null, Cmdl.GetCmd(eCMD.GET_THG_SHIFTER_MIN_HOURS));
+                    MaintenanceCommandQue.Add(ShowOn.CONTROLLER, CmdSourceViewModel.EXPLORER_HP_TWOSPOTSHIFTER_VM, null, Cmdl.GetCmd(eCMD.GET_DIODE1_ON_HOURS));
+                    MaintenanceCommandQue.Add(ShowOn.CONTROLLER, CmdSourceViewModel.EXPLORER_HP_TWOSPOTSHIFTER_VM, null, Cmdl.GetCmd(eCMD.GET_THG_SHIFTER_MODE));
+                    MaintenanceCommandQue.Add(ShowOn.CONTROLLER, CmdSourceViewModel.EXPLORER_HP_TWOSPOTSHIFTER_VM, null, Cmdl.GetCmd(eCMD.GET_THG_SHIFTER_SHIFTED));
+                    MaintenanceCommandQue.Add(ShowOn.CONTROLLER, CmdSourceViewModel.EXPLORER_HP_TWOSPOTSHIFTER_VM, null, Cmdl.GetCmd(eCMD.GET_ACTUAL_THG_TEMP_COUNTS));
+                    MaintenanceCommandQue.Add(ShowOn.CONTROLLER, CmdSourceViewModel.EXPLORER_HP_TWOSPOTSHIFTER_VM, null, Cmdl.GetCmd(eCMD.GET_EVENT_CONDITION_STATUS));
+                    MaintenanceCommandQue.Add(ShowOn.CONTROLLER, CmdSourceViewModel.EXPLORER_HP_TWOSPOTSHIFTER_VM, null, Cmdl.GetCmd(eCMD.GET_USER));
                 }
 
             }
@@ -353,19 +353,19 @@ namespace TellaRio.ViewModels
                 System.Windows.MessageBox.Show("Commandset for Lasermodel not implemented yet");
 
             // Common queries for every laser class, appended after the class-specific ones.
-            MaintenanceCommandQue.Add(ShowOn.CONTROLLER, CmdSourceViewModel.USERSERVICE_VM, null, Cmdl.GetCmd(eCMD.GET_SUPPLY_ON_HOURS));
-            MaintenanceCommandQue.Add(ShowOn.CONTROLLER, CmdSourceViewModel.USERSERVICE_VM, null, Cmdl.GetCmd(eCMD.GET_SYST_HOUR));
-            MaintenanceCommandQue.Add(ShowOn.CONTROLLER, CmdSourceViewModel.USERSERVICE_VM, null, Cmdl.GetCmd(eCMD.GET_DIODE1_ON_HOURS));
+            MaintenanceCommandQue.Add(ShowOn.CONTROLLER, CmdSourceViewModel.USER_SERVICE_VM, null, Cmdl.GetCmd(eCMD.GET_SUPPLY_ON_HOURS));
+            MaintenanceCommandQue.Add(ShowOn.CONTROLLER, CmdSourceViewModel.USER_SERVICE_VM, null, Cmdl.GetCmd(eCMD.GET_SYST_HOUR));
+            MaintenanceCommandQue.Add(ShowOn.CONTROLLER, CmdSourceViewModel.USER_SERVICE_VM, null, Cmdl.GetCmd(eCMD.GET_DIODE1_ON_HOURS));
 
 
-            MaintenanceCommandQue.Add(ShowOn.CONTROLLER, CmdSourceViewModel.USERSERVICE_VM, null, Cmdl.GetCmd(eCMD.GET_BOOT_SET));
-            MaintenanceCommandQue.Add(ShowOn.CONTROLLER, CmdSourceViewModel.USERSERVICE_VM, null, Cmdl.GetCmd(eCMD.GET_ACT_USER_PARSET));
-            MaintenanceCommandQue.Add(ShowOn.CONTROLLER, CmdSourceViewModel.USERSERVICE_VM, null, Cmdl.GetCmd(eCMD.GET_POWER_CALIBRATION_UV));
-            MaintenanceCommandQue.Add(ShowOn.CONTROLLER, CmdSourceViewModel.USERSERVICE_VM, null, Cmdl.GetCmd(eCMD.GET_ACTUAL_SHG_TEMP_COUNTS));
-            MaintenanceCommandQue.Add(ShowOn.CONTROLLER, CmdSourceViewModel.USERSERVICE_VM, null, Cmdl.GetCmd(eCMD.GET_ACTUAL_THG_TEMP_COUNTS));
-            MaintenanceCommandQue.Add(ShowOn.CONTROLLER, CmdSourceViewModel.USERSERVICE_VM, null, Cmdl.GetCmd(eCMD.GET_ACTUAL_DIODE1_TEMP_CELSIUS));
-            MaintenanceCommandQue.Add(ShowOn.CONTROLLER, CmdSourceViewModel.USERSERVICE_VM, null, Cmdl.GetCmd(eCMD.GET_TEMP_BASR_OR_HOUSING));
-            MaintenanceCommandQue.Add(ShowOn.CONTROLLER, CmdSourceViewModel.USERSERVICE_VM, null, Cmdl.GetCmd(eCMD.GET_IDNC));
+            MaintenanceCommandQue.Add(ShowOn.CONTROLLER, CmdSourceViewModel.USER_SERVICE_VM, null, Cmdl.GetCmd(eCMD.GET_BOOT_SET));
+            MaintenanceCommandQue.Add(ShowOn.CONTROLLER, CmdSourceViewModel.USER_SERVICE_VM, null, Cmdl.GetCmd(eCMD.GET_ACT_USER_PARSET));
+            MaintenanceCommandQue.Add(ShowOn.CONTROLLER, CmdSourceViewModel.USER_SERVICE_VM, null, Cmdl.GetCmd(eCMD.GET_POWER_CALIBRATION_UV));
+            MaintenanceCommandQue.Add(ShowOn.CONTROLLER, CmdSourceViewModel.USER_SERVICE_VM, null, Cmdl.GetCmd(eCMD.GET_ACTUAL_SHG_TEMP_COUNTS));
+            MaintenanceCommandQue.Add(ShowOn.CONTROLLER, CmdSourceViewModel.USER_SERVICE_VM, null, Cmdl.GetCmd(eCMD.GET_ACTUAL_THG_TEMP_COUNTS));
+            MaintenanceCommandQue.Add(ShowOn.CONTROLLER, CmdSourceViewModel.USER_SERVICE_VM, null, Cmdl.GetCmd(eCMD.GET_ACTUAL_DIODE1_TEMP_CELSIUS));
+            MaintenanceCommandQue.Add(ShowOn.CONTROLLER, CmdSourceViewModel.USER_SERVICE_VM, null, Cmdl.GetCmd(eCMD.GET_TEMP_BASR_OR_HOUSING));
+            MaintenanceCommandQue.Add(ShowOn.CONTROLLER, CmdSourceViewModel.USER_SERVICE_VM, null, Cmdl.GetCmd(eCMD.GET_IDNC));
 
         }
 
@@ -385,21 +385,21 @@ namespace TellaRio.ViewModels
                 SingleCommandList.Add(ShowOn.CONTENTPRODSETTINGS, CmdSourceViewModel.MAINTENANCE_VM, null, Cmdl.GetCmd(eCMD.GET_SESAM_SHIFTER_TYPE));
 
                 // Settings of Diodes
-                SingleCommandList.Add(ShowOn.CONTROLLER, CmdSourceViewModel.USERSERVICE_VM, null, Cmdl.GetCmd(eCMD.GET_LAST_COMMANDED_SHG_COUNTS));
-                SingleCommandList.Add(ShowOn.CONTROLLER, CmdSourceViewModel.USERSERVICE_VM, null, Cmdl.GetCmd(eCMD.GET_LAST_COMMANDED_THG_COUNTS));
-                SingleCommandList.Add(ShowOn.CONTROLLER, CmdSourceViewModel.USERSERVICE_VM, null, Cmdl.GetCmd(eCMD.GET_LAST_COMMANDED_DIODE1_TEMP));
+                SingleCommandList.Add(ShowOn.CONTROLLER, CmdSourceViewModel.USER_SERVICE_VM, null, Cmdl.GetCmd(eCMD.GET_LAST_COMMANDED_SHG_COUNTS));
+                SingleCommandList.Add(ShowOn.CONTROLLER, CmdSourceViewModel.USER_SERVICE_VM, null, Cmdl.GetCmd(eCMD.GET_LAST_COMMANDED_THG_COUNTS));
+                SingleCommandList.Add(ShowOn.CONTROLLER, CmdSourceViewModel.USER_SERVICE_VM, null, Cmdl.GetCmd(eCMD.GET_LAST_COMMANDED_DIODE1_TEMP));
 
             }
 
             // Condition Maintanance Command List for HP; RANGER maintanance list was established before
             else if ((SystemStatus.GetLaserClass() == eLaserClass.HP) || (SystemStatus.GetLaserClass() == eLaserClass.EONE))
             {
-                SingleCommandList.Add(ShowOn.CONTROLLER, CmdSourceViewModel.USERSERVICE_VM, null, Cmdl.GetCmd(eCMD.GET_LAST_COMMANDED_SHG_COUNTS));
-                SingleCommandList.Add(ShowOn.CONTROLLER, CmdSourceViewModel.USERSERVICE_VM, null, Cmdl.GetCmd(eCMD.GET_LAST_COMMANDED_THG_COUNTS));
-                SingleCommandList.Add(ShowOn.CONTROLLER, CmdSourceViewModel.USERSERVICE_VM, null, Cmdl.GetCmd(eCMD.GET_LAST_COMMANDED_DIODE1_TEMP));
-                SingleCommandList.Add(ShowOn.CONTROLLER, CmdSourceViewModel.USERSERVICE_VM, null, Cmdl.GetCmd(eCMD.GET_FAN_TEMP_SETPOINT));
-                SingleCommandList.Add(ShowOn.CONTROLLER, CmdSourceViewModel.USERSERVICE_VM, null, Cmdl.GetCmd(eCMD.GET_PECALIBRATIONFACTOR));
-                SingleCommandList.Add(ShowOn.CONTROLLER, CmdSourceViewModel.USERSERVICE_VM, null, Cmdl.GetCmd(eCMD.GET_FAN_OPERATION_MODE));
+                SingleCommandList.Add(ShowOn.CONTROLLER, CmdSourceViewModel.USER_SERVICE_VM, null, Cmdl.GetCmd(eCMD.GET_LAST_COMMANDED_SHG_COUNTS));
+                SingleCommandList.Add(ShowOn.CONTROLLER, CmdSourceViewModel.USER_SERVICE_VM, null, Cmdl.GetCmd(eCMD.GET_LAST_COMMANDED_THG_COUNTS));
+                SingleCommandList.Add(ShowOn.CONTROLLER, CmdSourceViewModel.USER_SERVICE_VM, null, Cmdl.GetCmd(eCMD.GET_LAST_COMMANDED_DIODE1_TEMP));
+                SingleCommandList.Add(ShowOn.CONTROLLER, CmdSourceViewModel.USER_SERVICE_VM, null, Cmdl.GetCmd(eCMD.GET_FAN_TEMP_SETPOINT));
+                SingleCommandList.Add(ShowOn.CONTROLLER, CmdSourceViewModel.USER_SERVICE_VM, null, Cmdl.GetCmd(eCMD.GET_PECALIBRATIONFACTOR));
+                SingleCommandList.Add(ShowOn.CONTROLLER, CmdSourceViewModel.USER_SERVICE_VM, null, Cmdl.GetCmd(eCMD.GET_FAN_OPERATION_MODE));
                 if(SystemStatus.GetLaserClass() == eLaserClass.HP)
                 {
                     // Only HP asks for the shifter type. EONE gets the fan and calibration queries

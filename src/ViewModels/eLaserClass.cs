@@ -11,6 +11,10 @@ namespace TellaRio.ViewModels
         ALL_LASER,
         MASTERMIND,
         EONE,
-        HP
+        HP,
+        XP,
+        EXP,
+        HARRIER,
+        CATAMARAN
     }
 }

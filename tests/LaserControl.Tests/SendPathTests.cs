@@ -1,0 +1,41 @@
+using System.Collections.Generic;
+using TellaRio.Mediator.Mediator;
+using TellaRio.Mediator.Subscriber;
+using TellaRio.ViewModels;
+using Xunit;
+
+namespace LaserControl.Tests
+{
+    public class SendPathTests
+    {
+        [Fact]
+        public void ViewModelQueueReachesTheSchedulersSubscriber()
+        {
+            var mediator = SingeltonMediator.GetGetMediator();
+            var scheduler = new Subscriber1(mediator, Topic.SINGLE_COMMAND_QUE);
+            CommandQue received = null;
+            scheduler.CMD_Queue_Single += (s, q) => received = q;
+
+            var queue = new CommandQue();
+            queue.Add(ShowOn.CMD_UNKNOWN, CmdSourceViewModel.USER_SERVICE_VM, null, "*idn?");
+            new Subscriber3(mediator).PublishCommandQue(queue, Topic.SINGLE_COMMAND_QUE);
+
+            Assert.Same(queue, received);
+            Assert.Equal(CmdSourceViewModel.USER_SERVICE_VM, received.ReadIndex(0).Type);
+        }
+
+        [Fact]
+        public void ReplyReachesOnlyTheViewModelThatAsked()
+        {
+            var mediator = SingeltonMediator.GetGetMediator();
+            var got = new List<CmdSourceViewModel>();
+            foreach (var vm in new[] { CmdSourceViewModel.MAINWINDOW_VM, CmdSourceViewModel.SERVICE_VM, CmdSourceViewModel.CONNECTIONS_VM })
+                new Subscriber2(mediator, vm).CMD_Response += (s, r) => got.Add(vm);
+
+            var details = new ResponseDetails { DestinationEnum = (ushort)CmdSourceViewModel.SERVICE_VM };
+            new MySerThread().PublishSerialResponseCmd(new SerialEventArgs(details));
+
+            Assert.Equal(new[] { CmdSourceViewModel.SERVICE_VM }, got);
+        }
+    }
+}
