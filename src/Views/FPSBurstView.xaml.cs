@@ -104,22 +104,22 @@ namespace TellaRio.Views
         // Handle updoanc spinner press in FPS burst window
         private void IntegerUpDown_Spinned(object sender, Xceed.Wpf.Toolkit.SpinEventArgs e)
         {
-            ((FPSBurstViewModel)this.DataContext).SendSetPoint_Delayed?.Execute("BurstCnts");
+            ((FPSBurstViewModel)this.DataContext).SendSetPoint_Delayed.Execute("BurstCnts");
         }
 
         private void RepRateUpDown_Spinned(object sender, Xceed.Wpf.Toolkit.SpinEventArgs e)
         {
-            ((FPSBurstViewModel)this.DataContext).SendSetPoint_Delayed?.Execute("RepRate");
+            ((FPSBurstViewModel)this.DataContext).SendSetPoint_Delayed.Execute("RepRate");
         }
 
         private void PumpCurrentUpDown_Spinned(object sender, Xceed.Wpf.Toolkit.SpinEventArgs e)
         {
-            ((FPSBurstViewModel)this.DataContext).SendSetPoint_Delayed?.Execute("PumpCurrent");
+            ((FPSBurstViewModel)this.DataContext).SendSetPoint_Delayed.Execute("PumpCurrent");
         }
 
         private void FPSDoubleUpDown_Spinned(object sender, Xceed.Wpf.Toolkit.SpinEventArgs e)
         {
-            ((FPSBurstViewModel)this.DataContext).SendSetPoint_Delayed?.Execute("FPSDelay");
+            ((FPSBurstViewModel)this.DataContext).SendSetPoint_Delayed.Execute("FPSDelay");
         }
         #region Window state management
         private void SetWindowToNormal()
