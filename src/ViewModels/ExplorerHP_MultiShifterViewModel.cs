@@ -40,6 +40,9 @@ namespace TellaRio.ViewModels
         private Subscriber3 SingleCommandPublisher;
         private CommandQue ShifterCommandQue;
         private CommandQue SingleCommandList;
+        // What the SESAM twin (Ranger_MultiShifterViewModel) hands in instead of the THG values.
+        private readonly CmdSourceViewModel source;
+        private readonly eCMD getModeCmd, setModeCmd, setSpotCmd, getSpotHoursCmd, getMaxSpotCmd, getActualSpotCmd;
         
         //MultiShifter Variables and Stuff
         #region multi spot shifter stuff
@@ -301,7 +304,17 @@ namespace TellaRio.ViewModels
         }
 
         public ExplorerHP_MultiShifterViewModel()
+            : this(CmdSourceViewModel.EXPLORER_HP_MULTISPOTSHIFTER_VM, eCMD.GET_THG_SHIFTER_MODE, eCMD.SET_THG_SHIFTER_MODE,
+                   eCMD.SET_THG_SHIF_SPOT, eCMD.GET_THG_SHIFTER_SPOT_HOURS, eCMD.GET_THG_MAXSPOT, eCMD.GET_THG_ACTUAL_SPOT)
         {
+        }
+
+        protected ExplorerHP_MultiShifterViewModel(CmdSourceViewModel source, eCMD getModeCmd, eCMD setModeCmd,
+            eCMD setSpotCmd, eCMD getSpotHoursCmd, eCMD getMaxSpotCmd, eCMD getActualSpotCmd)
+        {
+            this.source = source;
+            (this.getModeCmd, this.setModeCmd, this.setSpotCmd) = (getModeCmd, setModeCmd, setSpotCmd);
+            (this.getSpotHoursCmd, this.getMaxSpotCmd, this.getActualSpotCmd) = (getSpotHoursCmd, getMaxSpotCmd, getActualSpotCmd);
 
             // Registers _SpotStatsLock with WPF, so the bound grid accepts changes to SpotStats
             // from another thread as long as they are made while holding that lock.
@@ -310,7 +323,7 @@ namespace TellaRio.ViewModels
             SingleCommandList = new CommandQue();
 
             _mediator = SingeltonMediator.GetGetMediator();
-            subscriber2 = new Subscriber2(_mediator, CmdSourceViewModel.EXPLORER_HP_MULTISPOTSHIFTER_VM);
+            subscriber2 = new Subscriber2(_mediator, source);
             MultiCommandPublisher = new Subscriber3(_mediator);
             SingleCommandPublisher = new Subscriber3(_mediator);
             subscriber2.CMD_Response += UpdateMultiSpotShifterCMDs;
@@ -327,9 +340,9 @@ namespace TellaRio.ViewModels
         {
             // The event condition query goes first. Its reply drives IsShifting and the progress
             // display.
-            SingleCommandList.Add(ShowOn.EventStatus_Control, CmdSourceViewModel.EXPLORER_HP_MULTISPOTSHIFTER_VM, null, Cmdl.GetCmd(eCMD.GET_EVENT_CONDITION_STATUS));              //send SHIFTING check
+            SingleCommandList.Add(ShowOn.EventStatus_Control, source, null, Cmdl.GetCmd(eCMD.GET_EVENT_CONDITION_STATUS));              //send SHIFTING check
             // The target spot is sent as text; SetSpot starts at 1.
-            SingleCommandList.Add(ShowOn.None, CmdSourceViewModel.EXPLORER_HP_MULTISPOTSHIFTER_VM, null, Cmdl.SetCmdPar(eCMD.SET_THG_SHIF_SPOT, "", ""), SetSpot.ToString());
+            SingleCommandList.Add(ShowOn.None, source, null, Cmdl.SetCmdPar(setSpotCmd, "", ""), SetSpot.ToString());
             SingleCommandPublisher.PublishCommandQue(SingleCommandList, Topic.SINGLE_COMMAND_QUE);
             SingleCommandList.ClearAll();
         }
@@ -340,8 +353,8 @@ namespace TellaRio.ViewModels
             {
                 // A mode query followed by a set to 1 (on), published as one batch from a pool
                 // thread.
-                SingleCommandList.Add(ShowOn.None, CmdSourceViewModel.EXPLORER_HP_MULTISPOTSHIFTER_VM, null, Cmdl.GetCmd(eCMD.GET_THG_SHIFTER_MODE));              //send SHIFTER ON OFF control
-                SingleCommandList.Add(ShowOn.None, CmdSourceViewModel.EXPLORER_HP_MULTISPOTSHIFTER_VM, null, Cmdl.SetCmdPar(eCMD.SET_THG_SHIFTER_MODE, "", ""), Convert.ToString(1));
+                SingleCommandList.Add(ShowOn.None, source, null, Cmdl.GetCmd(getModeCmd));              //send SHIFTER ON OFF control
+                SingleCommandList.Add(ShowOn.None, source, null, Cmdl.SetCmdPar(setModeCmd, "", ""), Convert.ToString(1));
                 SingleCommandPublisher.PublishCommandQue(SingleCommandList, Topic.SINGLE_COMMAND_QUE);
                 SingleCommandList.ClearAll();
             });
@@ -353,8 +366,8 @@ namespace TellaRio.ViewModels
             await Task.Run(() =>
             {
                 // Same batch as enabling, with 0 (off).
-                SingleCommandList.Add(ShowOn.None, CmdSourceViewModel.EXPLORER_HP_MULTISPOTSHIFTER_VM, null, Cmdl.GetCmd(eCMD.GET_THG_SHIFTER_MODE));              //send SHIFTER ON OFF control
-                SingleCommandList.Add(ShowOn.None, CmdSourceViewModel.EXPLORER_HP_MULTISPOTSHIFTER_VM, null, Cmdl.SetCmdPar(eCMD.SET_THG_SHIFTER_MODE, "", ""), Convert.ToString(0));
+                SingleCommandList.Add(ShowOn.None, source, null, Cmdl.GetCmd(getModeCmd));              //send SHIFTER ON OFF control
+                SingleCommandList.Add(ShowOn.None, source, null, Cmdl.SetCmdPar(setModeCmd, "", ""), Convert.ToString(0));
                 SingleCommandPublisher.PublishCommandQue(SingleCommandList, Topic.SINGLE_COMMAND_QUE);
                 SingleCommandList.ClearAll();
             });
@@ -415,7 +428,7 @@ namespace TellaRio.ViewModels
         private void AddGetSpotHoursCMDToQue (uint spot)
         {
 
-            SingleCommandList.Add(ShowOn.None, CmdSourceViewModel.EXPLORER_HP_MULTISPOTSHIFTER_VM, null, Cmdl.SetCmdPar(eCMD.GET_THG_SHIFTER_SPOT_HOURS, "", ""), spot.ToString());
+            SingleCommandList.Add(ShowOn.None, source, null, Cmdl.SetCmdPar(getSpotHoursCmd, "", ""), spot.ToString());
         }
         private void GetSpotHours()
         {
@@ -488,9 +501,15 @@ namespace TellaRio.ViewModels
         }
 
 
+        /// <summary>
+        /// MySerThread stores the request text without spaces when a parameter was sent.
+        /// </summary>
+        private bool IsReplyTo(string request, eCMD cmd) => request == Cmdl.GetLongCmdName(cmd).Replace(" ", "");
+
         private void UpdateMultiSpotShifterCMDs(object sender, ResponseDetails e)
         {
-            // Replies are matched on the request text; requests not listed here are ignored.
+            // Replies are matched on the request text of this shifter's commands; requests not
+            // listed here are ignored.
             switch (e.RequestCMD)
             {
                 case "USER?":
@@ -498,7 +517,7 @@ namespace TellaRio.ViewModels
                         SetUserMode(e.ResponseCMD);
                         break;
                     }
-                case "MODE:THG:SHIF?":
+                case string r when IsReplyTo(r, getModeCmd):
                     {
                         SetShiftMode(e.ResponseCMD);
                         break;
@@ -508,7 +527,7 @@ namespace TellaRio.ViewModels
                         SetShiftProcedureActiveONOFF(e.ResponseCMD);
                         break;
                     }
-                case "THG:SHIF:SPOT:MAX?":
+                case string r when IsReplyTo(r, getMaxSpotCmd):
                     {
                         SetMaxSpots(e.ResponseCMD);
                         // Spot-hour queries are sent only after the spot count is known. If the
@@ -517,12 +536,12 @@ namespace TellaRio.ViewModels
                         break;
                     }
 
-                case "THG:SHIF:SPOT?":
+                case string r when IsReplyTo(r, getActualSpotCmd):
                     {
                         SetActualSpot(e.ResponseCMD);
                         break;
                     }
-                case "THG:SHIF:SPOT:HOUR?":
+                case string r when IsReplyTo(r, getSpotHoursCmd):
                     {
                         SetSpotHours(e);
                         // The table is rebuilt only when the reply for the last spot arrives. The

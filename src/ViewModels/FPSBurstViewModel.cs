@@ -237,6 +237,14 @@ namespace TellaRio.ViewModels
         public ICommand SendRepRateCommand { get; }
         public ICommand SendPumptimeCommand { get; }
         public ICommand SendLooptimeCommand { get; }
+
+        // Set points edited by the window's spinners; each is sent by its command above.
+        public int BurstCounts { get; set; }
+        public double FPSDelay { get; set; }
+        public double RepRate { get; set; }
+        public double Pumptime { get; set; }
+        private readonly DispatcherTimer setPointTimer = new DispatcherTimer { Interval = TimeSpan.FromMilliseconds(500) };
+        private ICommand? pendingSetPoint;
         
 
 
@@ -251,6 +259,13 @@ namespace TellaRio.ViewModels
 
             PauseCommand = new RelayCommand(PauseOrResume);
             ChangeUnitCntsPulseEnergyCommand = new RelayCommand(SwitchCountsOrMJoule);
+            SendBurstCountsCommand = new RelayCommand(o => SendSetPoint(eCMD.SET_BURST_CNTS, BurstCounts));
+            SendFPSDelayCommand = new RelayCommand(o => SendSetPoint(eCMD.SET_FPS_DELAY, FPSDelay));
+            SendRepRateCommand = new RelayCommand(o => SendSetPoint(eCMD.SET_QSW_PRF, RepRate));
+            SendPumptimeCommand = new RelayCommand(o => SendSetPoint(eCMD.SET_EPULSE_PUMPTIME, Pumptime));
+            SendLooptimeCommand = new RelayCommand(o => UpdateTimerInterval());
+            SendSetPoint_Delayed = new RelayCommand(SendSetPointDelayed);
+            setPointTimer.Tick += (s, e) => { setPointTimer.Stop(); pendingSetPoint?.Execute(null); };
             PublishCommandListOnce();
             DefineHistogramPlot();
             ConfigureLoopTimeForBurstTimer();
@@ -793,6 +808,22 @@ namespace TellaRio.ViewModels
             // history.
             SingleCommandList.Add(ShowOn.SuppressSending, CmdSourceViewModel.FPS_BURST_SETUP_VM, null!, Cmdl.SetCmdPar(eCMD.GET_EVENT_CONDITION_STATUS, "",""));
             SingleCommandList.Add(ShowOn.SuppressSending, CmdSourceViewModel.FPS_BURST_SETUP_VM, null!, Cmdl.SetCmdPar(eCMD.SET_BURST_PERFORM, "", ""));
+            this.SingleCommandPublisher?.PublishCommandQue(SingleCommandList, Topic.SINGLE_COMMAND_QUE);
+            SingleCommandList.ClearAll();
+        }
+        /// <summary>
+        /// A spinner names its set point ("PumpCurrent" is the pump time); it is sent 500 ms after
+        /// the last spin, as the dashboard does with its set points.
+        /// </summary>
+        private void SendSetPointDelayed(object name)
+        {
+            pendingSetPoint = name switch { "BurstCnts" => SendBurstCountsCommand, "RepRate" => SendRepRateCommand, "PumpCurrent" => SendPumptimeCommand, _ => SendFPSDelayCommand };
+            setPointTimer.Stop();
+            setPointTimer.Start();
+        }
+        void SendSetPoint(eCMD cmd, double value)
+        {
+            SingleCommandList.Add(ShowOn.SuppressSending, CmdSourceViewModel.FPS_BURST_SETUP_VM, null!, Cmdl.SetCmdPar(cmd, value.ToString(CultureInfo.InvariantCulture), ""));
             this.SingleCommandPublisher?.PublishCommandQue(SingleCommandList, Topic.SINGLE_COMMAND_QUE);
             SingleCommandList.ClearAll();
         }
