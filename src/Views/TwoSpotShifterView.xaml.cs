@@ -26,8 +26,9 @@ namespace TellaRio.Views
             // ask for confirmation twice.
             if (!initialized)
             {
-                var vm = (ViewModels.Ranger_TwoSpotshifterViewModel)DataContext;
-                vm.OpenDialog += delegate (object s, EventArgs ev)
+                var vm = DataContext as ViewModels.Ranger_TwoSpotshifterViewModel;
+                var hp = DataContext as ViewModels.ExplorerHP_TwoSpotshifterViewModel;
+                EventHandler openDialog = delegate (object s, EventArgs ev)
                 {
                     var shifterDialog = new ShifterDialogView();
                     shifterDialog.Title = "Confirm crystal shifting";
@@ -36,8 +37,9 @@ namespace TellaRio.Views
                     // The shift procedure starts only after an explicit OK; closing or cancelling
                     // the dialog leaves the crystal unshifted.
                     if (_dialogOK == true && shifterDialog.DialogResult == true)
-                        ((ViewModels.Ranger_TwoSpotshifterViewModel)DataContext).StartShiftProcedure.Execute("null");
+                        (vm?.StartShiftProcedure ?? hp.StartShiftProcedure).Execute("null");
                 };
+                if (vm != null) vm.OpenDialog += openDialog; else hp.OpenDialog += openDialog;
                 initialized = true;
             }
         }
