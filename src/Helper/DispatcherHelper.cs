@@ -1,4 +1,6 @@
 using System;
+using System.Linq;
+using System.Runtime.CompilerServices;
 using System.Windows;
 
 namespace TellaRio.Helper
@@ -10,6 +12,19 @@ namespace TellaRio.Helper
     public static class DispatcherHelper
     {
         public static void ExecuteOnUIThread(Action action)
+        {
+            // No application exists while WPF is not loaded (the tests), so the action runs at
+            // once; the WPF types sit in a method of their own that is then never compiled.
+            if (!AppDomain.CurrentDomain.GetAssemblies().Any(a => a.GetName().Name == "PresentationFramework"))
+            {
+                action();
+                return;
+            }
+            ExecuteOnDispatcher(action);
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private static void ExecuteOnDispatcher(Action action)
         {
             var dispatcher = Application.Current?.Dispatcher;
             if (dispatcher == null || dispatcher.CheckAccess())
