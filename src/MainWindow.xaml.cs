@@ -150,6 +150,11 @@ namespace TellaRio
             viewmodel.CleanUpOnClosing(); // dispose resources and timers
             Close(); // close the window
         }
+        private void MenuButton_Click(object sender, RoutedEventArgs e)
+        {
+            // The button's command shows its page; its name marks it as the active tab.
+            ((MainWindowViewModel)DataContext).SetTabActiveCommand.Execute(((FrameworkElement)sender).Name);
+        }
         private void MinimizeButton_Click(object sender, RoutedEventArgs e)
         {
             this.WindowState = WindowState.Minimized; // minimize the window
