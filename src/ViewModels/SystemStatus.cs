@@ -66,7 +66,16 @@ namespace TellaRio.ViewModels
 
         public string UserStatus { get; set; }
 
-        public bool LaserIsConnected { get; set; }
+        private bool laserIsConnected;
+        /// <summary>
+        /// The command list is empty until a laser answers, so the views enable their send buttons
+        /// from this.
+        /// </summary>
+        public bool LaserIsConnected
+        {
+            get { return laserIsConnected; }
+            set { laserIsConnected = value; RaisePropertyChanged("LaserIsConnected"); }
+        }
 
         public event EventHandler<bool> ConnectionStateChangendEvent;
 
