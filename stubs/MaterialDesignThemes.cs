@@ -62,8 +62,8 @@ namespace MaterialDesignThemes.Wpf
         private readonly TimeSpan _messageDuration;
         private readonly LinkedList<SnackbarMessage> _pending = new LinkedList<SnackbarMessage>();
 
-        /// <summary>Raised when a message is queued or the queue is cleared.</summary>
-        public event EventHandler Changed;
+        /// <summary>Raised when a message is queued (false) or the queue is cleared (true).</summary>
+        public event EventHandler<bool> Changed;
 
         public SnackbarMessageQueue(TimeSpan messageDuration)
         {
@@ -89,14 +89,14 @@ namespace MaterialDesignThemes.Wpf
                 };
                 if (promote) _pending.AddFirst(message); else _pending.AddLast(message);
             }
-            Changed?.Invoke(this, EventArgs.Empty);
+            Changed?.Invoke(this, false);
         }
 
         /// <summary>Drops every waiting message and the one on show.</summary>
         public void Clear()
         {
             lock (_pending) _pending.Clear();
-            Changed?.Invoke(this, EventArgs.Empty);
+            Changed?.Invoke(this, true);
         }
 
         /// <summary>The next message to show, or null.</summary>
@@ -109,11 +109,6 @@ namespace MaterialDesignThemes.Wpf
                 _pending.RemoveFirst();
                 return first;
             }
-        }
-
-        public int Count
-        {
-            get { lock (_pending) return _pending.Count; }
         }
     }
 
@@ -182,13 +177,12 @@ namespace MaterialDesignThemes.Wpf
             ShowNext();
         }
 
-        private void Queue_Changed(object sender, EventArgs e)
+        private void Queue_Changed(object sender, bool cleared)
         {
             Dispatcher.BeginInvoke(new Action(() =>
             {
                 // A cleared queue also takes down the message on show.
-                if (MessageQueue?.Count == 0) ShowNext();
-                else if (Message == null) ShowNext();
+                if (cleared || Message == null) ShowNext();
             }));
         }
 

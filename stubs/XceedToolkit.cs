@@ -114,10 +114,10 @@ namespace Xceed.Wpf.Toolkit
         {
             base.OnPreviewKeyDown(e);
             if (e.Handled) return;
-            if (e.Key == Key.Up) OnSpin(new SpinEventArgs(SpinDirection.Increase));
-            else if (e.Key == Key.Down) OnSpin(new SpinEventArgs(SpinDirection.Decrease));
-            else if (e.Key == Key.Enter) CommitInput();
-            else return;
+            // Enter stays unhandled, so the views' own PreviewKeyDown handlers still see it.
+            if (e.Key == Key.Enter) CommitInput();
+            if (e.Key != Key.Up && e.Key != Key.Down) return;
+            OnSpin(new SpinEventArgs(e.Key == Key.Up ? SpinDirection.Increase : SpinDirection.Decrease));
             e.Handled = true;
         }
 
