@@ -1,5 +1,6 @@
 using System;
 using System.Windows.Input;
+using System.Threading;
 using System.Threading.Tasks;
 
 namespace TellaRio.Source
@@ -80,9 +81,11 @@ namespace TellaRio.Source
             }
             finally
             {
-                // Nothing re-raises when the interval ends, so bound controls stay disabled until
-                // something else calls RaiseCanExecuteChanged.
                 RaiseCanExecuteChanged();
+                // Raised again once the interval has passed (the timer may fire a little early, so
+                // a few milliseconds on), on the thread that ran the command, so bound controls come back.
+                var scheduler = SynchronizationContext.Current != null ? TaskScheduler.FromCurrentSynchronizationContext() : TaskScheduler.Default;
+                Task.Delay(_throttleInterval + TimeSpan.FromMilliseconds(20)).ContinueWith(_ => RaiseCanExecuteChanged(), scheduler);
             }
         }
 

@@ -399,6 +399,7 @@ namespace TellaRio.ViewModels
                 PulseHistrogramModel.Series.Add(rectangleBarSeries);
                 PulseHistrogramModel.InvalidatePlot(true);
 
+                _CustomizedViewBins = new Dictionary<float, long> { { only - 0.5f, total } };
                 _lastMinX = only - 0.5f;
                 _lastMaxX = only + 0.5f;
                 _lastBinWidth = 1f;

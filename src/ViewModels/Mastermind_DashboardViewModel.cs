@@ -2385,6 +2385,36 @@ namespace TellaRio.ViewModels
                     break;
                 case "READ:HEAD:BAS:TEMP?":
                     Housingtemperature = e.ResponseCMD;
+                    float baseplateTemp = 0f;
+                    float.TryParse(CutUnit(e.ResponseCMD), out baseplateTemp);
+                    DispatcherHelper.ExecuteOnUIThread(() =>
+                    {
+                        laserParameterService.UpdateCollectionActualValue(FanParameterItems, "Baseplate temperature", baseplateTemp);
+                    });
+                    break;
+                case "HEAD:FANCONT:PVOLT?":
+                    float fanSpeedPercentage = 0f;
+                    float.TryParse(CutUnit(e.ResponseCMD), out fanSpeedPercentage);
+                    DispatcherHelper.ExecuteOnUIThread(() =>
+                    {
+                        laserParameterService.UpdateCollectionActualValue(FanParameterItems, "Fan voltage", fanSpeedPercentage);
+                    });
+                    break;
+                case "HEAD:FANCONT:TEMP?":
+                    float fanTempSetPoint = 0f;
+                    float.TryParse(CutUnit(e.ResponseCMD), out fanTempSetPoint);
+                    DispatcherHelper.ExecuteOnUIThread(() =>
+                    {
+                        laserParameterService.UpdateCollectionActualValue(FanParameterItems, "Fan set temperature", fanTempSetPoint);
+                    });
+                    break;
+                case "MODE:HEAD:FANCONT?":
+                    float fanDriveMode = 0f;
+                    float.TryParse(CutUnit(e.ResponseCMD), out fanDriveMode);
+                    DispatcherHelper.ExecuteOnUIThread(() =>
+                    {
+                        laserParameterService.UpdateCollectionActualValue(FanParameterItems, "Fan mode", fanDriveMode);
+                    });
                     break;
                 case "DIOD1:MAXC?":
                     // The string setter parses the limit and also sets DiodeCurrentMax_Value, so
@@ -2431,7 +2461,7 @@ namespace TellaRio.ViewModels
                     });
                     break;
                 case "READ:DIOD1:CURR?":
-                    ActualCurrent = CutUnit(e.ResponseCMD);
+                    ActualDiodeCurrent_A = e.ResponseCMD;
                     break;
                 case "PCUR?":
                     float setCurrentPercent;
