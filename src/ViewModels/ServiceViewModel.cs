@@ -994,10 +994,7 @@ namespace TellaRio.ViewModels
                     Diode_TEC_RegulatorEnable = Convert.ToBoolean(obj);
                     CommandSendBlocked_Diode_TEC = false;
                     break;
-                // This key has no trailing '?', unlike the other queries. It must match the
-                // request text of the fan set point command exactly, or the set point is never
-                // shown.
-                case "HEAD:FANCONT:TEMP":
+                case "HEAD:FANCONT:TEMP?":
                     CaseTemperature_Set = e.ResponseCMD;
                     break;
                 case "READ:HEAD:BAS:TEMP?":

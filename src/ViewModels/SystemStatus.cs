@@ -60,6 +60,7 @@ namespace TellaRio.ViewModels
         }
 
         public eLaserClass laserClass;
+        public eLaserClass LaserClass { get { return laserClass; } }
 
         public LaserStatus lStatus = new LaserStatus();
         public LaserStatus LStatus { get { return lStatus; } }
@@ -145,6 +146,7 @@ namespace TellaRio.ViewModels
             if (laserClass == newClass)
                 return;
             laserClass = newClass;
+            RaisePropertyChanged("LaserClass");
             if (newClass == eLaserClass.EONE)
                 lStatus.SetStatusBitListEONE();
             else if (newClass == eLaserClass.HP)
