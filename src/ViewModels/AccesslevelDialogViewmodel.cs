@@ -169,27 +169,20 @@ namespace TellaRio.ViewModels
         {
             object id = "SwitchToUserModeCMD";
 
-            SendWithCommandStatus(SingleCommandList, SingleCommandPublisher, CmdSourceViewModel.ACCESS_LEVEL_DIALOG_VM, id,
-                                         Cmdl.SetCmdPar(eCMD.SWITCH_USER_USER, "", ""));
-        }
-
-        /// <summary>
-        /// Queues the command and a status query tagged with the id from the source, publishes both
-        /// as one batch and clears the reused queue. KeyDialogViewmodel sends its key commands the
-        /// same way.
-        /// </summary>
-        internal static void SendWithCommandStatus(CommandQue list, Subscriber3 publisher, CmdSourceViewModel source, object id, CMD_Result cmd)
-        {
-            list.Add(
+            SingleCommandList.Add(
                        ShowOn.SHOW_ON_STATUS_BAR,
-                       source,
+                       CmdSourceViewModel.ACCESS_LEVEL_DIALOG_VM,
                        id,
-                       SingletonCmdList.GetCmdListInstance().GetCmd(eCMD.GET_SERIAL_COMMAND_STATUS));
-            list.Add(ShowOn.SHOW_ON_STATUS_BAR, source, null, cmd);
-            publisher.PublishCommandQue(list, Topic.SINGLE_COMMAND_QUE);
+                       Cmdl.GetCmd(eCMD.GET_SERIAL_COMMAND_STATUS));
+            SingleCommandList.Add(ShowOn.SHOW_ON_STATUS_BAR,
+                                         CmdSourceViewModel.ACCESS_LEVEL_DIALOG_VM, null,
+                                         Cmdl.SetCmdPar(eCMD.SWITCH_USER_USER, "", ""));
+            SingleCommandPublisher.PublishCommandQue(SingleCommandList, Topic.SINGLE_COMMAND_QUE);
             // The queue object is reused by every send, so it is cleared right after publishing;
             // otherwise the next click would resend these entries.
-            list.ClearAll();
+            SingleCommandList.ClearAll();
+
+
         }
 
         private void UnlockServiceMode(object obj)
@@ -198,9 +191,17 @@ namespace TellaRio.ViewModels
             // TranslateSerialCmdSTSForKeyOperations, or the reply is dropped.
             object id = "SwitchToServiceModeCMD";
 
+            SingleCommandList.Add(
+                       ShowOn.SHOW_ON_STATUS_BAR,
+                       CmdSourceViewModel.ACCESS_LEVEL_DIALOG_VM,
+                       id,
+                       Cmdl.GetCmd(eCMD.GET_SERIAL_COMMAND_STATUS));
             // Key is passed as the service code; an empty Key is sent as is.
-            SendWithCommandStatus(SingleCommandList, SingleCommandPublisher, CmdSourceViewModel.ACCESS_LEVEL_DIALOG_VM, id,
+            SingleCommandList.Add(ShowOn.SHOW_ON_STATUS_BAR,
+                                         CmdSourceViewModel.ACCESS_LEVEL_DIALOG_VM, null,
                                          Cmdl.SetCmdPar(eCMD.SWITCH_USER_SERVICE, Key.ToString(), ""));
+            SingleCommandPublisher.PublishCommandQue(SingleCommandList, Topic.SINGLE_COMMAND_QUE);
+            SingleCommandList.ClearAll();
         }
 
         /// <summary>
@@ -240,9 +241,6 @@ namespace TellaRio.ViewModels
 
             SendSwitchToUserMode = new RelayCommand(SwitchToUserMode);
             SendCodeToEnterServiceMode = new RelayCommand(UnlockServiceMode);
-            // The laser takes or refuses the new code; its verdict comes back as NewCodeFeedback.
-            SendSetNewCode = new RelayCommand(o => SendWithCommandStatus(SingleCommandList, SingleCommandPublisher,
-                CmdSourceViewModel.ACCESS_LEVEL_DIALOG_VM, "SetNewCodeCMD", Cmdl.SetCmdPar(eCMD.SET_PASSWORD_KEY, Key, "")));
 
             GetUserModeStateInit();
         }
@@ -259,40 +257,39 @@ namespace TellaRio.ViewModels
 
             if (target == "SwitchToUserModeCMD")
             {
-                SerialCmdStatus = CommandStatusText(cmdSTS, "User mode");
-                if (cmdSTS == 0) ServiceModeState = false;
+                switch (cmdSTS)
+                {
+                    case 0:
+                        SerialCmdStatus = "User mode"; ServiceModeState = false;
+                        break;
+                    case 1: SerialCmdStatus = "unknown Command"; break;
+                    case 2: SerialCmdStatus = "cmd not allowed"; break;
+                    case 4: SerialCmdStatus = "code wrong"; break;
+                    default: SerialCmdStatus = "wrong code"; break;
+                }
             }
 
             if (target == "SwitchToServiceModeCMD")
             {
-                SerialCmdStatus = CommandStatusText(cmdSTS, "Service Mode!");
-                if (cmdSTS == 0) ServiceModeState = true;
+                switch (cmdSTS)
+                {
+                    case 0:
+                        SerialCmdStatus = "Service Mode!"; ServiceModeState = true;
+                        break;
+                    case 1: SerialCmdStatus = "unknown Command"; break;
+                    case 2: SerialCmdStatus = "cmd not allowed"; break;
+                    case 4: SerialCmdStatus = "code wrong"; break;
+                    default: SerialCmdStatus = "wrong code"; break;
+                }
             }
 
             return SerialCmdStatus;
         }
 
-        /// <summary>
-        /// Operator text for a STAT:COND:CMD? status: okText for 0, then the laser's refusals.
-        /// KeyDialogViewmodel shows its verdicts with it too.
-        /// </summary>
-        internal static string CommandStatusText(uint cmdSTS, string okText)
-        {
-            switch (cmdSTS)
-            {
-                case 0: return okText;
-                case 1: return "unknown Command";
-                case 2: return "cmd not allowed";
-                case 4: return "code wrong";
-                default: return "wrong code";
-            }
-        }
-
 
         /// <summary>
         /// Handles replies by request text: "USER?" sets the access state, "STAT:COND:CMD?" sets
-        /// LockFeedback for the two tagged switch commands and NewCodeFeedback for the new code.
-        /// Other replies are ignored.
+        /// LockFeedback for the two tagged switch commands. Other replies are ignored.
         /// </summary>
         void UpdateKeyDialogCMD(object? sender, ResponseDetails e)
         {
@@ -325,10 +322,6 @@ namespace TellaRio.ViewModels
                     if (e.DestinationObject.ToString() == "SwitchToServiceModeCMD" || e.DestinationObject.ToString() == "SwitchToUserModeCMD")
                     {
                         LockFeedback = TranslateSerialCmdSTSForKeyOperations(e.DestinationObject.ToString(), lCMD_STS);
-                    }
-                    else if (e.DestinationObject.ToString() == "SetNewCodeCMD")
-                    {
-                        NewCodeFeedback = CommandStatusText(lCMD_STS, "new code set");
                     }
                     break;
                 default:

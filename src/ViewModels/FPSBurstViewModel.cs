@@ -263,7 +263,6 @@ namespace TellaRio.ViewModels
             SendFPSDelayCommand = new RelayCommand(o => SendSetPoint(eCMD.SET_FPS_DELAY, FPSDelay));
             SendRepRateCommand = new RelayCommand(o => SendSetPoint(eCMD.SET_QSW_PRF, RepRate));
             SendPumptimeCommand = new RelayCommand(o => SendSetPoint(eCMD.SET_EPULSE_PUMPTIME, Pumptime));
-            SendLooptimeCommand = new RelayCommand(o => UpdateTimerInterval());
             SendSetPoint_Delayed = new RelayCommand(SendSetPointDelayed);
             setPointTimer.Tick += (s, e) => { setPointTimer.Stop(); pendingSetPoint?.Execute(null); };
             PublishCommandListOnce();

@@ -76,9 +76,16 @@ namespace TellaRio.ViewModels
             GetLockState();
         }
 
+        /// <summary>
+        /// Queues a status query tagged with the id before the key command and publishes both as
+        /// one batch, as the access-level dialog does; then asks for the lock state again.
+        /// </summary>
         private void SendKeyCommand(string id, eCMD cmd, string par)
         {
-            AccesslevelDialogViewmodel.SendWithCommandStatus(SingleCommandList, SingleCommandPublisher, CmdSourceViewModel.KEYDIALOG_VM, id, Cmdl.SetCmdPar(cmd, par, ""));
+            SingleCommandList.Add(ShowOn.SHOW_ON_STATUS_BAR, CmdSourceViewModel.KEYDIALOG_VM, id, Cmdl.GetCmd(eCMD.GET_SERIAL_COMMAND_STATUS));
+            SingleCommandList.Add(ShowOn.SHOW_ON_STATUS_BAR, CmdSourceViewModel.KEYDIALOG_VM, null, Cmdl.SetCmdPar(cmd, par, ""));
+            SingleCommandPublisher.PublishCommandQue(SingleCommandList, Topic.SINGLE_COMMAND_QUE);
+            SingleCommandList.ClearAll();
             GetLockState();
         }
 
@@ -100,7 +107,14 @@ namespace TellaRio.ViewModels
                     // Only a status of 0 from the laser counts as done; a reply that is no number
                     // shows as refused.
                     if (!UInt32.TryParse(e.ResponseCMD, out uint cmdSTS)) cmdSTS = uint.MaxValue;
-                    LockFeedback = AccesslevelDialogViewmodel.CommandStatusText(cmdSTS, e.DestinationObject.ToString());
+                    switch (cmdSTS)
+                    {
+                        case 0: LockFeedback = e.DestinationObject.ToString(); break;
+                        case 1: LockFeedback = "unknown Command"; break;
+                        case 2: LockFeedback = "cmd not allowed"; break;
+                        case 4: LockFeedback = "code wrong"; break;
+                        default: LockFeedback = "wrong code"; break;
+                    }
                     break;
             }
         }

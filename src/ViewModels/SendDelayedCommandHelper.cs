@@ -45,7 +45,6 @@ namespace TellaRio.ViewModels
             { FanParameter.FanSetTemperature, (eCMD.GET_FAN_TEMP_SETPOINT, eCMD.SET_FAN_TEMP_SETPOINT) },
             { FanParameter.FanSetVoltage, (eCMD.GET_FAN_OPERATION_VOLTAGE, eCMD.SET_FAN_OPERATION_VOLTAGE) },
             { AutoOnParameter.AutoOnFeature, (eCMD.GET_AUTO_ON, eCMD.SET_AUTO_ON) },
-            { SystemCharParameter.UVPDGain, (eCMD.GET_GAIN_UV, eCMD.SET_GAIN_UV) },
             { SystemTemperatureParameter.SHG, (eCMD.GET_LAST_COMMANDED_SHG_COUNTS, eCMD.SET_SHG_TEMP_COUNTS) },
             { SystemTemperatureParameter.THG, (eCMD.GET_LAST_COMMANDED_THG_COUNTS, eCMD.SET_TEMP_THG_COUNTS) },
             { SystemTemperatureParameter.Diode, (eCMD.GET_LAST_COMMANDED_DIODE1_TEMP, eCMD.SET_DIOD1_TEMP_CELSIUS) },

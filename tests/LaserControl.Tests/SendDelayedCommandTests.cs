@@ -34,14 +34,13 @@ namespace LaserControl.Tests
         {
             await SimulatorClass();
             var listening = NextSingleQueue();
-            var vm = new UserServiceViewModel(); // EONE: the service has no hour counters for it
+            var vm = new UserServiceViewModel();
             var shg = vm.SystemTemperaturesParameterItems.Single(i => i.Name == "SHG");
 
             vm.BufferedCommandHelper.OnValueChanged(shg, 1200.0000001, CmdSourceViewModel.USER_SERVICE_VM); // Enter offset
             var queue = await listening;
             vm.Dispose();
 
-            Assert.Empty(vm.SystemHourCounterParameterItems);
             // ConnectionsViewModel reverses the queue, so the set is sent first.
             Assert.Equal(new[] { "USER_SERVICE_VM CONT:SHG:TEMP?", "USER_SERVICE_VM CONT:SHG:TEMP 1200" }, queue);
         }

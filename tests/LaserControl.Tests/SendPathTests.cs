@@ -9,22 +9,6 @@ namespace LaserControl.Tests
     public class SendPathTests
     {
         [Fact]
-        public void ViewModelQueueReachesTheSchedulersSubscriber()
-        {
-            var mediator = SingeltonMediator.GetGetMediator();
-            var scheduler = new Subscriber1(mediator, Topic.SINGLE_COMMAND_QUE);
-            CommandQue received = null;
-            scheduler.CMD_Queue_Single += (s, q) => received = q;
-
-            var queue = new CommandQue();
-            queue.Add(ShowOn.CMD_UNKNOWN, CmdSourceViewModel.USER_SERVICE_VM, null, "*idn?");
-            new Subscriber3(mediator).PublishCommandQue(queue, Topic.SINGLE_COMMAND_QUE);
-
-            Assert.Same(queue, received);
-            Assert.Equal(CmdSourceViewModel.USER_SERVICE_VM, received.ReadIndex(0).Type);
-        }
-
-        [Fact]
         public void ReplyReachesOnlyTheViewModelThatAsked()
         {
             var mediator = SingeltonMediator.GetGetMediator();

@@ -38,7 +38,7 @@ namespace LaserControl.Tests
         [Fact]
         public void UnknownModelIsNotConfigured()
         {
-            var (port, reply) = Connect("Vanguard");
+            var (port, reply) = Connect("Made-up Model 7");
 
             port.Write("*idn?\r");
             Assert.Equal("Laser Model not configured!", reply[0]);

@@ -61,6 +61,15 @@ namespace LaserControl.Tests
             SendedCommand row = Assert.Single(terminal.SendedCommands);
             Assert.Equal(("MODE:AUTOON 1", "1", "0"), (row.SCommand, row.SResponse, row.SStatus));
             Assert.Same(row, passedOn);
+
+            // A command the laser refuses fills its row but is not handed on.
+            terminal.SuggestedText = "MODE:AUTOON 2";
+            terminal.SendCommand.Execute(null);
+            object refused = sent.ReadIndex(1).O;
+            publisher.PublishReponseDetails(new ResponseDetails { RequestCMD = "MODE:AUTOON 2", ResponseCMD = "", DestinationObject = refused }, CmdSourceViewModel.TERMINAL_VM);
+            publisher.PublishReponseDetails(new ResponseDetails { RequestCMD = "STAT:COND:CMD?", ResponseCMD = "2", DestinationObject = refused }, CmdSourceViewModel.TERMINAL_VM);
+            Assert.Equal(("", "2"), (terminal.SendedCommands[1].SResponse, terminal.SendedCommands[1].SStatus));
+            Assert.Same(row, passedOn);
             ResponseDispatcher.Dispatch = null;
         }
     }
