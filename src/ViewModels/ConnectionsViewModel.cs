@@ -106,7 +106,7 @@ namespace TellaRio.ViewModels
         private CommandQue cmdQue;
         private CommandQue cmdQueSingle;
         private CommandQue cmdQueStatus;
-        private CommandQue UpdateCommandsQueue;
+        private CommandQue UpdateCommandsQueue = new CommandQue();
         private CommandQue DeviceSettingsCommandQueue;
         private CommandQue SingleDeviceSettingsCommandQueue;
 
@@ -615,9 +615,9 @@ namespace TellaRio.ViewModels
         private void ConntectToSerialInterface()
         {
             int baudrate = Convert.ToInt32(SelectedBaudrate);
-            if (myPort.serport != null)
+            if (myPort.serport != null || myPort.LaserSimulation)
             {
-                if (myPort.serport.IsOpen)
+                if (myPort.LaserSimulation || myPort.serport.IsOpen)
                 {
                     // The timer stops first, so no tick sends into a port that is being closed.
                     timer.Stop();
@@ -1134,7 +1134,7 @@ namespace TellaRio.ViewModels
                 try
                 {
                     // IsOpen can throw here, so any exception counts as a closed port.
-                    portIsOpen = myPort.serport?.IsOpen ?? false;  // Runtime error in case already here for Vang-Sim port
+                    portIsOpen = (myPort.serport?.IsOpen ?? false) || myPort.LaserSimulation;  // the simulator has no port
                 }
                 catch
                 {
@@ -1533,9 +1533,7 @@ namespace TellaRio.ViewModels
                 _clearFeedbackTimer = null;
             }
             myPort.Dispose();
-            // Thread.Abort is available on .NET Framework and ends the loop wherever it is,
-            // including inside Thread.Sleep.
-            SerialCommunication.Abort();
+            // SerialCommunication is a background thread: it ends with the program.
             timer = null;
         }
         public void OnTerminalSuccededCommandReceived(object sender, Model.Common.DataStructures.SendedCommand e)

@@ -1967,12 +1967,12 @@ namespace TellaRio.ViewModels
                         {
                             SystemStatus.SetSystemSubFaultList(e.RequestCMDParameter, e.ResponseCMD);
                             SystemStatus.AddActiveSubFaultToModel();
-                            // Completion is detected by the parameter matching the last number in
-                            // activeFaultNumbers. This relies on the sub-fault replies arriving in
-                            // request order, and on activeFaultNumbers not being rebuilt while
-                            // they are pending. Until then the tree view is not rebuilt and
-                            // actSubErrors_locked stays set.
-                            if (e.RequestCMDParameter == activeFaultNumbers[activeFaultNumbers.Count - 1].ToString())
+                            // Completion is detected by the parameter matching the number sent
+                            // last: the scheduler adds a published batch in reverse, so that is the
+                            // first in activeFaultNumbers. This relies on activeFaultNumbers not
+                            // being rebuilt while they are pending. Until then the tree view is not
+                            // rebuilt and actSubErrors_locked stays set.
+                            if (e.RequestCMDParameter == activeFaultNumbers[0].ToString())
                             {
                                 SystemStatus.AddCompleteFaultModelAndCreateTreeView();
                                 SystemStatus.actSubErrors_locked = false; 

@@ -25,6 +25,7 @@ namespace TellaRio.ViewModels
         private static readonly string breakCondition = System.Environment.NewLine;
 
         private bool laserSimulation = false;
+        public bool LaserSimulation { get { return laserSimulation; } }
 
         private string simulatedLaserModel = "";
         private LaserSystemSimulator simulatedLasersystem = new LaserSystemSimulator();
@@ -193,8 +194,8 @@ namespace TellaRio.ViewModels
             Properties.Settings.Default.BaudrateLastTime = BaudRate;
             Properties.Settings.Default.Save();
 
-            // Both simulator names run the same "Explorer HP" model. Each call adds the handler
-            // again, so connecting twice doubles the simulated replies.
+            // Both simulator names run the same "Explorer HP" model. StopSerialConnectionSafe
+            // removes the handler again, so start and stop must be paired.
             if ((ComPort == "SIM HP") || (ComPort == "SIM VANG"))
             {
                 _virtualSerialPort.DataReceived += SimulatedDeviceResponse;
@@ -269,7 +270,13 @@ namespace TellaRio.ViewModels
             }
             try
             {
-                if (serport != null)
+                // The simulator has no port; its handler comes off as the port's does.
+                if (laserSimulation)
+                {
+                    _virtualSerialPort.DataReceived -= SimulatedDeviceResponse;
+                    laserSimulation = false;
+                }
+                else if (serport != null)
                 {
                     serport.DataReceived -= DataReceivedHandler;
 
