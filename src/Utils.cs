@@ -9,7 +9,7 @@ namespace TellaRio
 {
     class Utils
     {
-        public const string CryptPassword = "CHANGEME";
+        public static string CryptPassword => Properties.Settings.Default.CryptPassword;
 
         public static string GetString8bit(byte[] data, int startIndex, int count)
         {
@@ -54,8 +54,8 @@ namespace TellaRio
 
         public static void InsertCrypExtInTextFile(string oldFileName, string newFileName)
         {
-            StreamReader sr = System.IO.File.OpenText(oldFileName);
-            StreamWriter sw = new StreamWriter(newFileName);
+            using StreamReader sr = System.IO.File.OpenText(oldFileName);
+            using StreamWriter sw = new StreamWriter(newFileName);
             string readText;
             while ((readText = sr.ReadLine()) != null)
             {
@@ -84,7 +84,8 @@ namespace TellaRio
                 if (System.IO.File.Exists(outputFile))
                     System.IO.File.Delete(outputFile);
 
-                FileStream fileStream = new FileStream(outputFile, System.IO.FileMode.Create);
+                Encoding.RegisterProvider(CodePagesEncodingProvider.Instance);
+                using FileStream fileStream = new FileStream(outputFile, System.IO.FileMode.Create);
                 fileStream.Write(Encoding.GetEncoding(1252).GetBytes(data), 0, Encoding.GetEncoding(1252).GetByteCount(data));
                 fileStream.Close();
                 return true;
@@ -96,14 +97,16 @@ namespace TellaRio
 
         public static bool EncryptFile(string inputFile, string outputFile)
         {
+            FileStream fsIn = null;
+            FileStream fsOut = null;
             try
             {
                 UnicodeEncoding UE = new UnicodeEncoding();
                 byte[] key = UE.GetBytes(CryptPassword);
-                FileStream fsOut = new FileStream(outputFile, System.IO.FileMode.Create);
+                fsOut = new FileStream(outputFile, System.IO.FileMode.Create);
                 RijndaelManaged RMCrypto = new RijndaelManaged();
                 CryptoStream cs = new CryptoStream(fsOut, RMCrypto.CreateEncryptor(key, key), CryptoStreamMode.Write);
-                FileStream fsIn = new FileStream(inputFile, System.IO.FileMode.Open, System.IO.FileAccess.Read);
+                fsIn = new FileStream(inputFile, System.IO.FileMode.Open, System.IO.FileAccess.Read);
                 fsIn.CopyTo(cs);
                 fsIn.Close();
                 cs.Close();
@@ -111,6 +114,7 @@ namespace TellaRio
             }
             catch
             {
+                try { fsOut?.Close(); fsIn?.Close(); } catch { }
                 if (System.IO.File.Exists(outputFile))
                     System.IO.File.Delete(outputFile);
                 return false;
@@ -120,11 +124,12 @@ namespace TellaRio
 
         public static bool EncryptDataToFile(byte[] Data, string outputFile)
         {
+            FileStream fsOut = null;
             try
             {
                 UnicodeEncoding UE = new UnicodeEncoding();
                 byte[] key = UE.GetBytes(CryptPassword);
-                FileStream fsOut = new FileStream(outputFile, System.IO.FileMode.Create);
+                fsOut = new FileStream(outputFile, System.IO.FileMode.Create);
                 RijndaelManaged RMCrypto = new RijndaelManaged();
                 CryptoStream cs = new CryptoStream(fsOut, RMCrypto.CreateEncryptor(key, key), CryptoStreamMode.Write);
                 MemoryStream memStreamIn = new MemoryStream(Data);
@@ -135,6 +140,7 @@ namespace TellaRio
             }
             catch
             {
+                try { fsOut?.Close(); } catch { }
                 if (System.IO.File.Exists(outputFile))
                     System.IO.File.Delete(outputFile);
                 return false;
@@ -169,7 +175,7 @@ namespace TellaRio
             }
             catch
             {
-                try { fsOut.Close(); fsIn.Close(); } catch { }
+                try { fsOut?.Close(); fsIn?.Close(); } catch { }
                 return false;
             }
             return true;
@@ -178,11 +184,12 @@ namespace TellaRio
         public static byte[] DecryptFileData(string inputFile)
         {
             MemoryStream outPutData = new MemoryStream();
+            FileStream fsIn = null;
             try
             {
                 UnicodeEncoding UE = new UnicodeEncoding();
                 byte[] key = UE.GetBytes(CryptPassword);
-                FileStream fsIn = new FileStream(inputFile, System.IO.FileMode.Open, System.IO.FileAccess.Read);
+                fsIn = new FileStream(inputFile, System.IO.FileMode.Open, System.IO.FileAccess.Read);
                 RijndaelManaged RMCrypto = new RijndaelManaged();
                 CryptoStream cs = new CryptoStream(fsIn, RMCrypto.CreateDecryptor(key, key), CryptoStreamMode.Read);
                 cs.CopyTo(outPutData);
@@ -192,6 +199,7 @@ namespace TellaRio
             }
             catch
             {
+                fsIn?.Close();
                 return new byte[] { };
             }
             return outPutData.ToArray();

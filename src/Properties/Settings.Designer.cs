@@ -90,5 +90,14 @@ namespace TellaRio.Properties {
                 this["AutoConnectLasersystemLastTime"] = value;
             }
         }
+        
+        [global::System.Configuration.ApplicationScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("CHANGEME")]
+        public string CryptPassword {
+            get {
+                return ((string)(this["CryptPassword"]));
+            }
+        }
     }
 }
