@@ -130,8 +130,8 @@ namespace TellaRio.Views
                         // Get the current text value and commit it
                         if (double.TryParse(dud.Text, out double textValue))
                         {
-                            // Offset the value slightly before committing
-                            double correctedValue = textValue + 0.0000001;
+                            // Clamp to the range, then offset the value slightly before committing
+                            double correctedValue = Math.Min(Math.Max(textValue, dud.Minimum ?? double.MinValue), dud.Maximum ?? double.MaxValue) + 0.0000001;
                             dud.Value = correctedValue;
                         }
                     }

@@ -311,7 +311,7 @@ namespace TellaRio.Views
                     // the typed text is unchanged, so the Value property still updates on Enter.
                     // For example, 0.002 becomes 0.0021 in storage. The offset is absolute, so it
                     // stays visible in small values.
-                    doubleUpDown.Value = currentDoubleValue + 0.0000001;
+                    doubleUpDown.Value = Math.Min(Math.Max(currentDoubleValue, doubleUpDown.Minimum ?? double.MinValue), doubleUpDown.Maximum ?? double.MaxValue) + 0.0000001;
                 }
 
 

@@ -131,13 +131,12 @@ namespace TellaRio.Views
 
                     if (e.Key == System.Windows.Input.Key.Return)
                     {
-                        // This reads the text before the deferred clamp runs, so it can take a
-                        // value that is still out of range.
+                        // The deferred clamp has not run yet, so the typed value is clamped here.
                         if (Double.TryParse(_upDownControl.Text, out var iNum))
                         {
                             // The tiny offset makes the value differ from the current one so
                             // ValueChanged fires even when the same number is confirmed again.
-                            _upDownControl.Value = iNum + 0.0000001;
+                            _upDownControl.Value = Math.Min(Math.Max(iNum, _upDownControl.Minimum ?? double.MinValue), _upDownControl.Maximum ?? double.MaxValue) + 0.0000001;
                         }
                     }
                     else
