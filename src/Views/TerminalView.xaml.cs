@@ -28,7 +28,7 @@ namespace TellaRio.Views
         /// <summary>
         /// Ensures the data grid scrolls into view only after its rendering.
         /// </summary>
-        private static Timer? timer;
+        private Timer? timer;
         private bool _suppressTextChanged;
         private TerminalViewModel terminalViewModel;
         private string lastCommandPart = "";
@@ -49,8 +49,9 @@ namespace TellaRio.Views
 
         private void TerminalView_Loaded(object sender, RoutedEventArgs e)
         {
-            // The view model is captured once, at Loaded; a later DataContext change does not
-            // update this field.
+            // The view model is captured at Loaded; a later DataContext change does not update
+            // this field. A view model already captured keeps its one handler on a later Loaded.
+            if (ReferenceEquals(terminalViewModel, this.DataContext)) return;
             terminalViewModel = this.DataContext as TerminalViewModel;
             if (terminalViewModel != null)
             {
@@ -76,8 +77,6 @@ namespace TellaRio.Views
         /// </summary>
         public void InitializeTerminalDelayTimer()
         {
-            // The timer field is static, so every TerminalView instance replaces the one timer
-            // shared by all instances.
             timer = new System.Timers.Timer();
             timer.Interval = 150;
             timer.Elapsed += this.OnTimedEvent;
@@ -173,8 +172,11 @@ namespace TellaRio.Views
                 if (this.TerminalComboBox.Text != test.SCommand.ToString())
                 {
                     this.TerminalComboBox.SelectedItem = test.SCommand.ToString();
+                    // The copied command is not user input, so its TextChanged is not passed on.
+                    _suppressTextChanged = true;
                     this.TerminalAutoCompleteTextBox.Text = test.SCommand.ToString();
                     this.TerminalAutoCompleteTextBox.SelectionStart = test.SCommand.Length;
+                    _suppressTextChanged = false;
                     terminalViewModel.SuggestedText = test.SCommand.ToString();
                 }
             }
@@ -245,12 +247,11 @@ namespace TellaRio.Views
     {
         public object Convert(object[] values, Type targetType, object parameter, System.Globalization.CultureInfo culture)
         {
-            bool killReceived = (bool)values[0];
-            bool killIssued = (bool)values[1];
+            bool killReceived = values[0] is true;
+            bool killIssued = values[1] is true;
 
             bool shouldRed = killReceived && killIssued;
-            // Returns true only when both flags are set. The first two values must be non-null
-            // bools, or the casts above throw.
+            // Returns true only when both flags are set; an unset or null value counts as not set.
             return shouldRed ? true : false;
         }
 
