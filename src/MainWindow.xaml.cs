@@ -224,8 +224,8 @@ namespace TellaRio
 
         private void SetWindowToMaximized(MainWindowViewModel viewmodel, System.Windows.Forms.Screen locatedTargetScreen, System.Windows.Forms.Screen primarySceen)
         {
-            leftBackUp = Left / _currentDpiScaleY;
-            topBackUp = Top / _currentDpiScaleX;
+            leftBackUp = Left / _currentDpiScaleX;
+            topBackUp = Top / _currentDpiScaleY;
 
             //backup position and dimensionsS
             heightBackUp = this.Height / _currentDpiScaleY;
