@@ -178,7 +178,7 @@ namespace TellaRio.ViewModels
             }
         }
 
-        private static System.Windows.Threading.DispatcherTimer timer;
+        private System.Windows.Threading.DispatcherTimer timer;
         public int LoopTime
         {
             get { return _loopTime; }
@@ -271,7 +271,7 @@ namespace TellaRio.ViewModels
         }
 
         /// <summary>
-        /// Unhooking the tick handler stops the static timer from calling back into this instance.
+        /// Unhooking the tick handler stops this instance's timer from calling back into it.
         /// </summary>
         public void Dispose()
         {

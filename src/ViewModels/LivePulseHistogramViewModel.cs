@@ -30,10 +30,9 @@ namespace TellaRio.ViewModels
     public class LivePulseHistogramViewModel : ViewModelBase, INotifyPropertyChanged, IDisposable
     {
         /// <summary>
-        /// Static, so every instance shares one timer: a new instance replaces it, and Dispose on
-        /// any instance stops and clears it for all.
+        /// Each instance owns its timer, so Dispose stops and clears only its own.
         /// </summary>
-        private static DispatcherTimer timer;
+        private DispatcherTimer timer;
         private CommandQue SingleCommandList = new CommandQue();
         private IMediator _mediator;
         private Subscriber2 subscriber2;
