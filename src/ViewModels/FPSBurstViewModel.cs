@@ -491,15 +491,13 @@ namespace TellaRio.ViewModels
             PulseHistogramModel.InvalidatePlot(true);
             // Estimate vertical space consumed by annotations (2 lines of text in this example)
             var lineCount = 2;
-            // The headroom for a two-line label is 2 × 16 × 1.2 = 38.4 px, converted to axis units
+            // The headroom for a two-line label is 2 × 16 × 1.2 = 38.4 px, kept above the maximum
             // below.
             var textHeightPx = EstimateTextHeightPxFromLines(lineCount, this._graphFontSize, lineHeightFactor: 1.2);
 
-            // Convert desired padding in pixels to axis data units
-            var paddingData = xAxis.PixelsToDataDelta(textHeightPx);
-
-            // Enlarge the Y maximum to make room for the annotation text
-            xAxis.Maximum += paddingData;
+            // The new axis has no scale until it is drawn, so the room for the annotation text is
+            // given in pixels; the axis shows values up to there.
+            xAxis.MaximumDataMargin = textHeightPx;
         }
 
 
