@@ -638,7 +638,7 @@ namespace TellaRio.ViewModels
             // Annotation für Mittelwert
             var meanAnnotation = new TextAnnotation
             {
-                Text = string.Format("Average: {0:F2} {1}\nSigma: {2:F2} %", StatsData.PulsesMean2cnd2end, Unit, StatsData.Sigma),
+                Text = string.Format("Average: {0:F2} {1}\nSigma: {2:F2} %", StatsData.PulsesMean2cnd2end, Unit, StatsData.RSD),
                 TextPosition = new DataPoint(length / 2 + length / 4, yPos),  // Dynamische X- und Y-Postion
                 TextHorizontalAlignment = length <= 10 ? HorizontalAlignment.Right : HorizontalAlignment.Center,
                 TextVerticalAlignment = VerticalAlignment.Bottom,
