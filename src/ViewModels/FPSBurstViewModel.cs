@@ -872,9 +872,9 @@ namespace TellaRio.ViewModels
 
             if (cmd == "PENER:CALF?")
             {
-                // If parsing fails, TryParse leaves the factor at 0.
-                float.TryParse(CutUnit(e.ResponseCMD!), NumberStyles.Float, CultureInfo.InvariantCulture, out float result);
-                this.LaserCalFactor = result;
+                // If parsing fails, the factor stays as it was.
+                if (float.TryParse(CutUnit(e.ResponseCMD!), NumberStyles.Float, CultureInfo.InvariantCulture, out float result))
+                    this.LaserCalFactor = result;
                 return;
             }
 

@@ -730,10 +730,9 @@ namespace TellaRio.ViewModels
         {
             if (e.RequestCMD == "PENER:CALF?")
             {
-                // A response that does not parse leaves b at 0, and that 0 is stored as the
-                // factor.
-                float.TryParse(CutUnit(e.ResponseCMD), NumberStyles.Float, CultureInfo.InvariantCulture, out var b);
-                LaserCalFactor = b;
+                // A response that does not parse leaves the factor as it was.
+                if (float.TryParse(CutUnit(e.ResponseCMD), NumberStyles.Float, CultureInfo.InvariantCulture, out var b))
+                    LaserCalFactor = b;
                 return;
             }
             
