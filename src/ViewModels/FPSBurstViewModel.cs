@@ -178,7 +178,7 @@ namespace TellaRio.ViewModels
             }
         }
 
-        private static System.Windows.Threading.DispatcherTimer timer;
+        private System.Windows.Threading.DispatcherTimer timer;
         public int LoopTime
         {
             get { return _loopTime; }
@@ -271,7 +271,7 @@ namespace TellaRio.ViewModels
         }
 
         /// <summary>
-        /// Unhooking the tick handler stops the static timer from calling back into this instance.
+        /// Unhooking the tick handler stops this instance's timer from calling back into it.
         /// </summary>
         public void Dispose()
         {
@@ -491,15 +491,13 @@ namespace TellaRio.ViewModels
             PulseHistogramModel.InvalidatePlot(true);
             // Estimate vertical space consumed by annotations (2 lines of text in this example)
             var lineCount = 2;
-            // The headroom for a two-line label is 2 × 16 × 1.2 = 38.4 px, converted to axis units
+            // The headroom for a two-line label is 2 × 16 × 1.2 = 38.4 px, kept above the maximum
             // below.
             var textHeightPx = EstimateTextHeightPxFromLines(lineCount, this._graphFontSize, lineHeightFactor: 1.2);
 
-            // Convert desired padding in pixels to axis data units
-            var paddingData = xAxis.PixelsToDataDelta(textHeightPx);
-
-            // Enlarge the Y maximum to make room for the annotation text
-            xAxis.Maximum += paddingData;
+            // The new axis has no scale until it is drawn, so the room for the annotation text is
+            // given in pixels; the axis shows values up to there.
+            xAxis.MaximumDataMargin = textHeightPx;
         }
 
 
@@ -640,7 +638,7 @@ namespace TellaRio.ViewModels
             // Annotation für Mittelwert
             var meanAnnotation = new TextAnnotation
             {
-                Text = string.Format("Average: {0:F2} {1}\nSigma: {2:F2} %", StatsData.PulsesMean2cnd2end, Unit, StatsData.Sigma),
+                Text = string.Format("Average: {0:F2} {1}\nSigma: {2:F2} %", StatsData.PulsesMean2cnd2end, Unit, StatsData.RSD),
                 TextPosition = new DataPoint(length / 2 + length / 4, yPos),  // Dynamische X- und Y-Postion
                 TextHorizontalAlignment = length <= 10 ? HorizontalAlignment.Right : HorizontalAlignment.Center,
                 TextVerticalAlignment = VerticalAlignment.Bottom,
@@ -874,9 +872,9 @@ namespace TellaRio.ViewModels
 
             if (cmd == "PENER:CALF?")
             {
-                // If parsing fails, TryParse leaves the factor at 0.
-                float.TryParse(CutUnit(e.ResponseCMD!), NumberStyles.Float, CultureInfo.InvariantCulture, out float result);
-                this.LaserCalFactor = result;
+                // If parsing fails, the factor stays as it was.
+                if (float.TryParse(CutUnit(e.ResponseCMD!), NumberStyles.Float, CultureInfo.InvariantCulture, out float result))
+                    this.LaserCalFactor = result;
                 return;
             }
 

@@ -30,10 +30,9 @@ namespace TellaRio.ViewModels
     public class LivePulseHistogramViewModel : ViewModelBase, INotifyPropertyChanged, IDisposable
     {
         /// <summary>
-        /// Static, so every instance shares one timer: a new instance replaces it, and Dispose on
-        /// any instance stops and clears it for all.
+        /// Each instance owns its timer, so Dispose stops and clears only its own.
         /// </summary>
-        private static DispatcherTimer timer;
+        private DispatcherTimer timer;
         private CommandQue SingleCommandList = new CommandQue();
         private IMediator _mediator;
         private Subscriber2 subscriber2;
@@ -731,10 +730,9 @@ namespace TellaRio.ViewModels
         {
             if (e.RequestCMD == "PENER:CALF?")
             {
-                // A response that does not parse leaves b at 0, and that 0 is stored as the
-                // factor.
-                float.TryParse(CutUnit(e.ResponseCMD), NumberStyles.Float, CultureInfo.InvariantCulture, out var b);
-                LaserCalFactor = b;
+                // A response that does not parse leaves the factor as it was.
+                if (float.TryParse(CutUnit(e.ResponseCMD), NumberStyles.Float, CultureInfo.InvariantCulture, out var b))
+                    LaserCalFactor = b;
                 return;
             }
             
