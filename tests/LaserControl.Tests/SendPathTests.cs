@@ -21,5 +21,19 @@ namespace LaserControl.Tests
 
             Assert.Equal(new[] { CmdSourceViewModel.SERVICE_VM }, got);
         }
+
+        [Fact]
+        public void CommandQueueWithNoListenerAttachedIsSkipped()
+        {
+            var mediator = new ConcreteMediator();
+            new Subscriber1(mediator, Topic.COMMANDS_ACTUALVIEWMODEL);
+            new Subscriber1(mediator, Topic.SINGLE_COMMAND_QUE);
+            var subscriber2 = new Subscriber2(mediator, CmdSourceViewModel.SERVICE_VM);
+
+            mediator.PublishCMDList(new CommandQue(), Topic.COMMANDS_ACTUALVIEWMODEL);
+            mediator.PublishCMDList(new CommandQue(), Topic.SINGLE_COMMAND_QUE);
+            subscriber2.Handle(new CommandQue());
+            subscriber2.Handle(new CommandQue(), true);
+        }
     }
 }

@@ -31,9 +31,8 @@ namespace TellaRio.Mediator.Subscriber
         public void Handle(CommandQue CMDQueue)
         {
             l_CMDQueue = CMDQueue;
-            // Invoke is called without a null check, so a queue arriving before any handler is
-            // attached throws NullReferenceException.
-            CMD_Queue.Invoke(this, CMDQueue);
+            // A queue arriving before any handler is attached is skipped.
+            CMD_Queue?.Invoke(this, CMDQueue);
         }
 
         // The second one is called when a single command (cmd from Comport) is sent by the user
@@ -44,7 +43,7 @@ namespace TellaRio.Mediator.Subscriber
             // Same rule as above for CMD_Queue_Single. The bool only chooses this overload and its
             // value is not read.
             l_CMDQueue = CMDQueue;
-            CMD_Queue_Single.Invoke(this, CMDQueue);
+            CMD_Queue_Single?.Invoke(this, CMDQueue);
         }
 
         /// <summary>
@@ -82,8 +81,7 @@ namespace TellaRio.Mediator.Subscriber
         public void Handle(ResponseDetails responseDetails)
         {
             l_CMD_ResponseCMD = responseDetails;
-            // Responses tolerate having no listener, unlike the two queue handlers below, which
-            // throw without one.
+            // Responses tolerate having no listener, like the two queue handlers below.
             if (CMD_Response != null)
             {
                 CMD_Response(this, responseDetails);
@@ -93,7 +91,7 @@ namespace TellaRio.Mediator.Subscriber
         public void Handle(CommandQue CMDQueue)
         {
             l_CMDQueue = CMDQueue;
-            CMD_Queue.Invoke(this, CMDQueue);
+            CMD_Queue?.Invoke(this, CMDQueue);
         }
 
         // The second one is called when a single command (cmd from Comport) is sent by the user
@@ -102,7 +100,7 @@ namespace TellaRio.Mediator.Subscriber
         public void Handle(CommandQue CMDQueue, bool single)
         {
             l_CMDQueue = CMDQueue;
-            CMD_Queue_Single.Invoke(this, CMDQueue);
+            CMD_Queue_Single?.Invoke(this, CMDQueue);
         }
     }
 
