@@ -65,5 +65,18 @@ namespace LaserControl.Tests
             // Nothing pending: the dashboard's name checks let polled replies through again.
             Assert.Null(SendDelayedCommandHelper.ActualBufferedCommand.Name);
         }
+
+        [Fact]
+        public void OneDecimalSetpointReadBackFromTheLaserIsConfirmed()
+        {
+            var service = new ConfigLaserParameterService();
+            var items = service.GetEPulseParameterItems();
+            var current = items.Single(i => i.Name == "Low diode current level");
+            current.Value = 2.3;
+
+            service.UpdateCollectionActualValue(items, current.Name, 2.3f, false);
+
+            Assert.True(current.IsConfirmed);
+        }
     }
 }

@@ -138,15 +138,14 @@ namespace TellaRio.Model.Common
             }
 
             /// <summary>
-            /// Compares a float with a double by exact equality. The float is widened first, so a
-            /// setpoint like 0.1 never equals a float 0.1 read back (0.100000001...). Whole numbers
-            /// and binary fractions such as 2.5 do match.
+            /// Compares the float read back with the setpoint narrowed to a float, so a setpoint like
+            /// 0.1 matches the float 0.1 the laser reports.
             /// </summary>
             private void UpdateIsConfirmed()
             {
                 // Writes the field and raises the event itself instead of going through the
                 // IsConfirmed setter; the result is the same.
-                bool newConfirmed = _actualValue == _value;
+                bool newConfirmed = _actualValue == (float)_value;
                 if (_isConfirmed != newConfirmed)
                 {
                     _isConfirmed = newConfirmed;
