@@ -74,9 +74,9 @@ namespace TellaRio.Source
             {
                 var bytes = Encoding.ASCII.GetBytes(response);
                 _outputStream.Write(bytes, 0, bytes.Length);
-                // Rewinding leaves the position at the start, so a second call before Read writes
-                // over the first reply's opening bytes rather than appending.
-                _outputStream.Seek(0, SeekOrigin.Begin);
+                // The position stays at the end, so a second call before Read appends its reply;
+                // Read rewinds before reading.
+                _outputStream.Seek(0, SeekOrigin.End);
             }
         }
 

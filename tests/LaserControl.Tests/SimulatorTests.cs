@@ -43,5 +43,15 @@ namespace LaserControl.Tests
             port.Write("*idn?\r");
             Assert.Equal("Laser Model not configured!", reply[0]);
         }
+
+        [Fact]
+        public void TwoRepliesQueuedBeforeReadAreBothReturned()
+        {
+            var port = new VirtualSerialPort();
+            port.SimulateResponse("False\r\n");
+            port.SimulateResponse("1.23\r\n");
+
+            Assert.Equal("False\r\n1.23\r\n", port.Read());
+        }
     }
 }
