@@ -210,11 +210,12 @@ namespace TellaRio.Converter
             {
                 case "int":
                 case "float":
-                    // Only a boxed double gets the decimal format. For example, 3.14159 with
-                    // onOffDecimal 2 gives "3.14". Despite the keywords, a float or int falls
-                    // through to a plain ToString.
+                    // A boxed double or float gets the decimal format. For example, 3.14159 with
+                    // onOffDecimal 2 gives "3.14". Any other type falls through to a plain ToString.
                     if (actualValue is double dblValue)
                         return dblValue.ToString($"F{onOffDecimal}", culture);
+                    if (actualValue is float fltValue)
+                        return fltValue.ToString($"F{onOffDecimal}", culture);
                     // A null actualValue throws a NullReferenceException here.
                     return actualValue.ToString();
 
