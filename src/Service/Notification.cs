@@ -155,9 +155,9 @@ namespace TellaRio.Service
         /// </summary>
         public static void ClearAll()
         {
-            // Clear runs on the calling thread; callers here come from the counter path and the OK
-            // action.
-            SnackbarQueue.Clear();
+            // Clear is posted to the UI thread like the enqueues, so it runs in order with a
+            // message already posted; callers here come from the counter path and the OK action.
+            Application.Current.Dispatcher.BeginInvoke(new Action(() => SnackbarQueue.Clear()));
             Interlocked.Exchange(ref _busyFlag, 0);
         }
 
