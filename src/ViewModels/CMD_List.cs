@@ -372,7 +372,7 @@ namespace TellaRio.ViewModels
                 AddCommand(eCMD.SET_POWER_MONITORING_MAX    , new CMD_Raw("POW:MON:MAX", "PWRLIM",               ePar.PAR1, eAccess.FACTORY, eLaserClass.RANGER));
                 AddCommand(eCMD.GET_POWER_MONITORING_MAX    , new CMD_Raw("POW:MON:MAX?", "?PWRLIM",             eAccess.FACTORY, eLaserClass.RANGER));
                 AddCommand(eCMD.GET_ACTUAL_ERROR_CODE       , new CMD_Raw("READ:FAULT?", "?S",                   eAccess.USER, eLaserClass.RANGER));
-                AddCommand(eCMD.GET_FAULT_SUB               , new CMD_Raw("READ:FAULT:SUB?", "?SSUB:",           ePar.PAR1, eAccess.USER, eLaserClass.RANGER));
+                AddCommand(eCMD.GET_FAULT_SUB               , new CMD_Raw("READ:FAULT:SUB?", "?SSUB",            ePar.PAR1, eAccess.USER, eLaserClass.RANGER));
                 AddCommand(eCMD.GET_ERROR_CODE_HISTORY      , new CMD_Raw("READ:FAULT:HIST?", "?SH",             eAccess.USER, eLaserClass.RANGER));
                 AddCommand(eCMD.GET_ACTUAL_ERROR_LIST       , new CMD_Raw("READ:FAULT:LIST?", "?SL",             eAccess.USER, eLaserClass.RANGER));
                 AddCommand(eCMD.GET_STATUS_BYTE             , new CMD_Raw("*STB?", "?STS",                       eAccess.USER, eLaserClass.RANGER));
@@ -402,11 +402,11 @@ namespace TellaRio.ViewModels
                 AddCommand(eCMD.SET_LASER_OFF               , new CMD_Raw("OFF", "OFF", eAccess.USER, eLaserClass.RANGER));
                 AddCommand(eCMD.SET_SYSTEM_STANDBY          , new CMD_Raw("MODE:STBY", "STBY",                   ePar.PAR1, eAccess.FACTORY, eLaserClass.RANGER));
                 AddCommand(eCMD.GET_SYSTEM_STANDBY          , new CMD_Raw("MODE:STBY?", "?STBY",                 eAccess.FACTORY, eLaserClass.RANGER));
-                AddCommand(eCMD.SET_APORT_POLARITY_CONFIG   , new CMD_Raw("CONFIG:APORT:POLAR", "CFGST",         ePar.PAR1, eAccess.USER, eLaserClass.RANGER));
-                AddCommand(eCMD.GET_APORT_POLARITY_CONFIG   , new CMD_Raw("CONFIG:APORT:POLAR?", "CFGLD",        eAccess.USER, eLaserClass.RANGER));
-                AddCommand(eCMD.SET_APORT_POLARITY_PIN      , new CMD_Raw("CONFIG:APORT:POLAR:PIN", "CFGST",     ePar.PAR2, eAccess.USER, eLaserClass.RANGER));
-                AddCommand(eCMD.GET_APORT_POLARITY_PIN      , new CMD_Raw("CONFIG:APORT:POLAR:PIN?", "CFGLD",    ePar.PAR1, eAccess.USER, eLaserClass.RANGER));
-                AddCommand(eCMD.GET_APORT_PIN_STATUS_BYTE   , new CMD_Raw("STAT:APORT:SIGNAL?", "?PS",           eAccess.USER, eLaserClass.RANGER));
+                AddCommand(eCMD.SET_APORT_POLARITY_CONFIG   , new CMD_Raw("CONFIG:APORT:POLAR", "APRTPCFG",      ePar.PAR1, eAccess.USER, eLaserClass.RANGER));
+                AddCommand(eCMD.GET_APORT_POLARITY_CONFIG   , new CMD_Raw("CONFIG:APORT:POLAR?", "?APRTPCFG",    eAccess.USER, eLaserClass.RANGER));
+                AddCommand(eCMD.SET_APORT_POLARITY_PIN      , new CMD_Raw("CONFIG:APORT:POLAR:PIN", "APRTPCFG2", ePar.PAR2, eAccess.USER, eLaserClass.RANGER));
+                AddCommand(eCMD.GET_APORT_POLARITY_PIN      , new CMD_Raw("CONFIG:APORT:POLAR:PIN?", "?APRTPCFG2", ePar.PAR1, eAccess.USER, eLaserClass.RANGER));
+                AddCommand(eCMD.GET_APORT_PIN_STATUS_BYTE   , new CMD_Raw("STAT:APORT:SIGNAL?", "?APRTSSTS",     eAccess.USER, eLaserClass.RANGER));
                 AddCommand(eCMD.SET_WDOG                    , new CMD_Raw("WDOG", "SWWDT",                       ePar.PAR1, eAccess.USER, eLaserClass.RANGER));
                 AddCommand(eCMD.GET_WDOG                    , new CMD_Raw("WDOG?", "?SWWDT",                     eAccess.USER, eLaserClass.RANGER));
                 AddCommand(eCMD.SET_DIODE1_TEC_DRIVER_ON_OFF, new CMD_Raw("DIOD1:TEC:DRV", "TECD1DRV",          ePar.PAR1, eAccess.HARDWARE, eLaserClass.RANGER));
@@ -459,7 +459,7 @@ namespace TellaRio.ViewModels
                 AddCommand(eCMD.GET_SESAM_SHIFTER_TYPE      , new CMD_Raw("SESAM:SHIF:TYPE?", "?SESSHFT",        eAccess.FACTORY, eLaserClass.RANGER));
                 AddCommand(eCMD.SET_SESAM_SHIFTER_MODE      , new CMD_Raw("MODE:SESAM:SHIF", "MSESSHF",          ePar.PAR1, eAccess.USER, eLaserClass.RANGER));
                 AddCommand(eCMD.GET_SESAM_SHIFTER_MODE      , new CMD_Raw("MODE:SESAM:SHIF?", "?MSESSHF",        eAccess.USER, eLaserClass.RANGER));
-                AddCommand(eCMD.SET_SESAM_SPOT              , new CMD_Raw("SESAM:SHIF:SPOT", "SHFSPOT:",         ePar.PAR1, eAccess.USER, eLaserClass.RANGER));
+                AddCommand(eCMD.SET_SESAM_SPOT              , new CMD_Raw("SESAM:SHIF:SPOT", "SHFSPOT",          ePar.PAR1, eAccess.USER, eLaserClass.RANGER));
                 AddCommand(eCMD.GET_SESAM_ACTUAL_SPOT       , new CMD_Raw("SESAM:SHIF:SPOT?", "?SHFSPOT",        eAccess.USER, eLaserClass.RANGER));
                 AddCommand(eCMD.GET_SESAM_MAXSPOT           , new CMD_Raw("SESAM:SHIF:SPOT:MAX?", "?SHFSPOTMAX", eAccess.USER, eLaserClass.RANGER));
                 AddCommand(eCMD.GET_SESAM_SPOTHOURS         , new CMD_Raw("SESAM:SHIF:SPOT:HOUR?", "?SHFSPOTH",  ePar.PAR1, eAccess.USER, eLaserClass.RANGER));
@@ -554,7 +554,7 @@ namespace TellaRio.ViewModels
                     AddCommand(eCMD.SET_FAN_VELOCITY_CNTS, new CMD_Raw("FAN:CNTS", "FCNTS", ePar.PAR1, eAccess.HARDWARE, eLaserClass.HP));
                     AddCommand(eCMD.GET_FAN_VELOCITY_CNTS, new CMD_Raw("FAN:CNTS?", "?FCNTS", eAccess.FACTORY, eLaserClass.HP));
                     AddCommand(eCMD.GET_ACTUAL_PULSEENERGY, new CMD_Raw("READ:PENER?", "?PE", eAccess.USER, eLaserClass.ALL_LASER));
-                    AddCommand(eCMD.SET_PECALIBRATIONFACTOR, new CMD_Raw("PENER:CALF", "PECALF", eAccess.FACTORY, eLaserClass.ALL_LASER));
+                    AddCommand(eCMD.SET_PECALIBRATIONFACTOR, new CMD_Raw("PENER:CALF", "PECALF", ePar.PAR1, eAccess.FACTORY, eLaserClass.ALL_LASER));
                     AddCommand(eCMD.GET_PECALIBRATIONFACTOR, new CMD_Raw("PENER:CALF?", "?PECALF", eAccess.USER, eLaserClass.ALL_LASER));
                     AddCommand(eCMD.GET_PE_HISTORY, new CMD_Raw("READ:PENER:HIST?", "?PEHST", eAccess.USER, eLaserClass.HP));
                     AddCommand(eCMD.SET_PENER_HIST_RESET, new CMD_Raw("PENER:HIST:RESET", "PEHISTRESET", eAccess.USER, eLaserClass.HP));
@@ -570,7 +570,7 @@ namespace TellaRio.ViewModels
                     AddCommand(eCMD.SET_POWER_MONITORING_MAX, new CMD_Raw("POW:MON:MAX", "PWRLIM", ePar.PAR1, eAccess.FACTORY, eLaserClass.HP));
                     AddCommand(eCMD.GET_POWER_MONITORING_MAX, new CMD_Raw("POW:MON:MAX?", "?PWRLIM", eAccess.FACTORY, eLaserClass.HP));
                     AddCommand(eCMD.GET_ACTUAL_ERROR_CODE, new CMD_Raw("READ:FAULT?", "?S", eAccess.USER, eLaserClass.HP));
-                    AddCommand(eCMD.GET_FAULT_SUB, new CMD_Raw("READ:FAULT:SUB?", "?SSUB:", ePar.PAR1, eAccess.USER, eLaserClass.HP));
+                    AddCommand(eCMD.GET_FAULT_SUB, new CMD_Raw("READ:FAULT:SUB?", "?SSUB", ePar.PAR1, eAccess.USER, eLaserClass.HP));
                     AddCommand(eCMD.GET_ERROR_CODE_HISTORY, new CMD_Raw("READ:FAULT:HIST?", "?SH", eAccess.USER, eLaserClass.HP));
                     AddCommand(eCMD.GET_ACTUAL_ERROR_LIST, new CMD_Raw("READ:FAULT:LIST?", "?SL", eAccess.USER, eLaserClass.HP));
                     AddCommand(eCMD.GET_STATUS_BYTE, new CMD_Raw("*STB?", "?STS", eAccess.USER, eLaserClass.HP));
@@ -641,7 +641,7 @@ namespace TellaRio.ViewModels
                     AddCommand(eCMD.SET_APORT_POLARITY_PIN, new CMD_Raw("CONFIG:APORT:POLAR:PIN", "APRTPCFG2", ePar.PAR2, eAccess.USER, eLaserClass.HP));
                     AddCommand(eCMD.GET_APORT_POLARITY_PIN, new CMD_Raw("CONFIG:APORT:POLAR:PIN?", "?APRTPCFG2", ePar.PAR1, eAccess.USER, eLaserClass.HP));
                     AddCommand(eCMD.GET_APORT_PIN_STATUS_BYTE, new CMD_Raw("STAT:APORT:SIGNAL?", "?APRTSSTS", eAccess.USER, eLaserClass.HP));
-                    AddCommand(eCMD.SET_MODE_PENER_APORT, new CMD_Raw("MODE:PENER:APORT", "MODEPENERAPORT", eAccess.USER, eLaserClass.ALL_LASER));
+                    AddCommand(eCMD.SET_MODE_PENER_APORT, new CMD_Raw("MODE:PENER:APORT", "MODEPENERAPORT", ePar.PAR1, eAccess.USER, eLaserClass.ALL_LASER));
                     AddCommand(eCMD.GET_MODE_PENER_APORT, new CMD_Raw("MODE:PENER:APORT?", "?MODEPENERAPORT", eAccess.USER, eLaserClass.ALL_LASER));
                     AddCommand(eCMD.SET_MODE_APORT_SYNCH, new CMD_Raw("MODE:APORT:SYNC", "MODEAPORTSYNC", ePar.PAR1, eAccess.USER, eLaserClass.HP));
                     AddCommand(eCMD.GET_MODE_APORT_SYNCH, new CMD_Raw("MODE:APORT:SYNC?", "?MODEAPORTSYNC", eAccess.USER, eLaserClass.HP));
@@ -663,15 +663,15 @@ namespace TellaRio.ViewModels
                     AddCommand(eCMD.SET_SLEEP_MODE, new CMD_Raw("MODE:SLEEP", "SLP", ePar.PAR1, eAccess.USER, eLaserClass.HP));
                     AddCommand(eCMD.GET_SLEEP_MODE, new CMD_Raw("MODE:SLEEP?", "?SLP", ePar.PAR1, eAccess.USER, eLaserClass.HP));
                     AddCommand(eCMD.GET_EXTERNAL_SUPPLY_VOLTAGE, new CMD_Raw("READ:PSUPPLY:VOLT:EXT?", "?VSEXT", eAccess.USER, eLaserClass.HP));
-                    AddCommand(eCMD.SET_CONT_PENER, new CMD_Raw("CONT:PENER", "", eAccess.USER, eLaserClass.HP));
+                    AddCommand(eCMD.SET_CONT_PENER, new CMD_Raw("CONT:PENER", "", ePar.PAR1, eAccess.USER, eLaserClass.HP));
                     AddCommand(eCMD.GET_CONT_PENER, new CMD_Raw("CONT:PENER?", "", eAccess.USER, eLaserClass.HP));
                     // Entries registered only for EONE.
                     if (actualLasertype == eLaserClass.EONE)
                     {
-                        AddCommand(eCMD.SET_CONT_PENER_EPULSE, new CMD_Raw("CONT:PENER:EPULSE", "", eAccess.USER, eLaserClass.EONE));
+                        AddCommand(eCMD.SET_CONT_PENER_EPULSE, new CMD_Raw("CONT:PENER:EPULSE", "", ePar.PAR1, eAccess.USER, eLaserClass.EONE));
                         AddCommand(eCMD.GET_CONT_PENER_EPULSE, new CMD_Raw("CONT:PENER:EPULSE?", "", eAccess.USER, eLaserClass.EONE));
                     }
-                    AddCommand(eCMD.SET_CONT_POW, new CMD_Raw("CONT:POW", "", eAccess.USER, eLaserClass.ALL_LASER));
+                    AddCommand(eCMD.SET_CONT_POW, new CMD_Raw("CONT:POW", "", ePar.PAR1, eAccess.USER, eLaserClass.ALL_LASER));
                     AddCommand(eCMD.GET_CONT_POW, new CMD_Raw("CONT:POW?", "", eAccess.USER, eLaserClass.ALL_LASER));
                     AddCommand(eCMD.SET_MODE_ETRACK, new CMD_Raw("MODE:ETRACK", "", ePar.PAR1, eAccess.USER, eLaserClass.ALL_LASER));
                     AddCommand(eCMD.GET_MODE_ETRACK, new CMD_Raw("MODE:ETRACK?", "", eAccess.USER, eLaserClass.ALL_LASER));

@@ -21,5 +21,21 @@ namespace LaserControl.Tests
 
             Assert.Equal(new[] { CmdSourceViewModel.SERVICE_VM }, got);
         }
+
+        [Fact]
+        public void ShortFormsNameTheirOwnCommandAndTakeOneColonBeforeTheValue()
+        {
+            CMD_List cmdl = SingletonCmdList.GetCmdListInstance();
+            cmdl.FillList(eLaserClass.RANGER);
+            Assert.Equal("APRTPCFG:1", cmdl.SetCmdPar(eCMD.SET_APORT_POLARITY_CONFIG, "1").ShortCMD);
+            Assert.Equal("?APRTPCFG", cmdl.GetCmd(eCMD.GET_APORT_POLARITY_CONFIG).ShortCMD);
+            Assert.Equal("?APRTSSTS", cmdl.GetCmd(eCMD.GET_APORT_PIN_STATUS_BYTE).ShortCMD);
+            Assert.Equal("?SSUB:3", cmdl.GetCmdPar(eCMD.GET_FAULT_SUB, "3").ShortCMD);
+            Assert.Equal("SHFSPOT:2", cmdl.SetCmdPar(eCMD.SET_SESAM_SPOT, "2").ShortCMD);
+
+            cmdl.FillList(eLaserClass.EONE);
+            CMD_Result calf = cmdl.SetCmdPar(eCMD.SET_PECALIBRATIONFACTOR, "1.5");
+            Assert.Equal(("PENER:CALF 1.5", "PECALF:1.5"), (calf.LongCMD, calf.ShortCMD));
+        }
     }
 }
