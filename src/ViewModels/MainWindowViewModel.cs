@@ -1642,7 +1642,8 @@ namespace TellaRio.ViewModels
         private void GetSubFaultsFromLaser(string mainFaultNumbers)
         {
             ExtractIntsFromString(activeFaultNumbers, mainFaultNumbers);
-            // When no fault numbers are found, nothing is published and the list stays empty.
+            // When no fault numbers are found, nothing is published, so no sub-fault reply will
+            // come: the tree is built and the lock cleared here.
             if (activeFaultNumbers.Count > 0)
             {
                 foreach (var item in activeFaultNumbers)
@@ -1651,6 +1652,11 @@ namespace TellaRio.ViewModels
                 }
                 SingleCommandPublisher.PublishCommandQue(SingleCommandList, Topic.SINGLE_COMMAND_QUE);
                 SingleCommandList.ClearAll();
+            }
+            else
+            {
+                SystemStatus.AddCompleteFaultModelAndCreateTreeView();
+                SystemStatus.actSubErrors_locked = false;
             }
         }
 
@@ -1896,8 +1902,9 @@ namespace TellaRio.ViewModels
                             // fault list.
                             if(e.ResponseCMD!="0")
                             {
-                                // Set before the sub-fault requests are queued. It is cleared only
-                                // when the reply for the last active fault number arrives.
+                                // Set before the sub-fault requests are queued. It is cleared when
+                                // the reply for the last active fault number arrives, or at once
+                                // when there is no fault number to ask for.
                                 SystemStatus.actSubErrors_locked = true;
                                 GetSubFaultsFromLaser(actFaultNumbers);
                             }
@@ -2068,6 +2075,7 @@ namespace TellaRio.ViewModels
             SHTDelayProgressTimer.Dispose();
             subscriber2.CMD_Response -= CmdResponseEvent;
             TourManager.Instance.TourClosed -= OnTourClosed;
+            SystemStatus.ConnectionStateChangendEvent -= ConnectionStateChanged;
         }
     }
 }
