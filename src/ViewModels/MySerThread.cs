@@ -42,7 +42,8 @@ namespace TellaRio.ViewModels
 
         /// <summary>
         /// A single object is reused for every request. Subscribers get this same instance, so it
-        /// can change under them when the next command is sent.
+        /// can change under them after the publish (RequestCMD is cleared) and when the next
+        /// command is sent.
         /// </summary>
         private ResponseDetails responseDetails = null;
         private IMediator _mediator;
@@ -175,6 +176,8 @@ namespace TellaRio.ViewModels
                 {
                     subscriber3.PublishReponseDetails(responseDetails, ConvertUShortToEnum(e.Details.DestinationEnum));
                 }
+                // The request is answered: a further line before the next send is dropped.
+                responseDetails.RequestCMD = string.Empty;
                 //Wenn delegierter Publisher in anderer Klassem
                 //Also derseite der die Antwort anfragt und bearbeitet
                 WaitForResponse(false);
@@ -481,6 +484,7 @@ namespace TellaRio.ViewModels
             else
             {
                 dataToSend = data;
+                responseDetails.RequestCMDParameter = string.Empty;
             }
 
             responseDetails.RequestCMD = data;

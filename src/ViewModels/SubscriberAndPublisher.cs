@@ -51,11 +51,11 @@ namespace TellaRio.ViewModels
         public event EventHandler<SerialParameterArgs> LaserFoundCallback;
 
         /// <summary>
-        /// Throws NullReferenceException when nobody has subscribed to LaserFoundCallback.
+        /// Does nothing when nobody has subscribed to LaserFoundCallback.
         /// </summary>
         public void PassParameter(object o, SerialParameterArgs serPar)
         {
-            LaserFoundCallback(o, serPar);
+            LaserFoundCallback?.Invoke(o, serPar);
         }
     }
 }
