@@ -88,7 +88,6 @@ namespace TellaRio.ViewModels
         private readonly List<System.IO.Ports.SerialPort> _openPorts = new();
         private readonly object _portLock = new object();
         private readonly object _sendLock = new object();
-        private readonly object _settingsQueueLock = new object();
         private ConfigLaserParameterService laserParameterService = new ConfigLaserParameterService();
 
         private IMediator _mediator = null;
@@ -995,64 +994,49 @@ namespace TellaRio.ViewModels
         private void SetBootParset(Object obj)
         {
             object SetBootParsetFeedbackReferenz = FeedbackReferenz.SetBootParset;
-            lock (_settingsQueueLock)
-            {
-                // After the reversed copy in UpdateSingleCMDQueue, this status query with the feedback
-                // reference is added after the set command, so its result follows the set.
-                SingleDeviceSettingsCommandQueue.Add(0, CmdSourceViewModel.CONNECTIONS_VM, SetBootParsetFeedbackReferenz, Cmdl.GetCmd(eCMD.GET_SERIAL_COMMAND_STATUS));
-                SingleDeviceSettingsCommandQueue.Add(0, CmdSourceViewModel.CONNECTIONS_VM, null, Cmdl.GetCmd(eCMD.GET_BOOT_SET));
-                SingleDeviceSettingsCommandQueue.Add(0, CmdSourceViewModel.CONNECTIONS_VM, null, Cmdl.SetCmdPar(eCMD.SET_BOOT_SET, Convert.ToString(SetBootParsetNO) ?? ""));
-                SingleCommandPublisher.PublishCommandQue(SingleDeviceSettingsCommandQueue, Topic.SINGLE_COMMAND_QUE);
-                // Cleared after publishing because this one queue object is reused by every one-off
-                // request.
-                SingleDeviceSettingsCommandQueue.ClearAll();
-            }
+            // After the reversed copy in UpdateSingleCMDQueue, this status query with the feedback
+            // reference is added after the set command, so its result follows the set.
+            SingleDeviceSettingsCommandQueue.Add(0, CmdSourceViewModel.CONNECTIONS_VM, SetBootParsetFeedbackReferenz, Cmdl.GetCmd(eCMD.GET_SERIAL_COMMAND_STATUS));
+            SingleDeviceSettingsCommandQueue.Add(0, CmdSourceViewModel.CONNECTIONS_VM, null, Cmdl.GetCmd(eCMD.GET_BOOT_SET));
+            SingleDeviceSettingsCommandQueue.Add(0, CmdSourceViewModel.CONNECTIONS_VM, null, Cmdl.SetCmdPar(eCMD.SET_BOOT_SET, Convert.ToString(SetBootParsetNO) ?? ""));
+            SingleCommandPublisher.PublishCommandQue(SingleDeviceSettingsCommandQueue, Topic.SINGLE_COMMAND_QUE);
+            // Cleared after publishing because this one queue object is reused by every one-off
+            // request.
+            SingleDeviceSettingsCommandQueue.ClearAll();
         }
         private void StoreParset(Object obj)
         {
             object StoreParsetFeedbackReferenz = FeedbackReferenz.StoreParset;
-            lock (_settingsQueueLock)
-            {
-                // Same order rule as in SetBootParset: the status query ends up behind the store
-                // command.
-                SingleDeviceSettingsCommandQueue.Add(0, CmdSourceViewModel.CONNECTIONS_VM, StoreParsetFeedbackReferenz, Cmdl.GetCmd(eCMD.GET_SERIAL_COMMAND_STATUS));
-                SingleDeviceSettingsCommandQueue.Add(0, CmdSourceViewModel.CONNECTIONS_VM, null, Cmdl.SetCmdPar(eCMD.SET_STORE_DATA, StoreParsetNO.ToString()));
-                SingleCommandPublisher.PublishCommandQue(SingleDeviceSettingsCommandQueue, Topic.SINGLE_COMMAND_QUE);
-                SingleDeviceSettingsCommandQueue.ClearAll();
-            }
+            // Same order rule as in SetBootParset: the status query ends up behind the store
+            // command.
+            SingleDeviceSettingsCommandQueue.Add(0, CmdSourceViewModel.CONNECTIONS_VM, StoreParsetFeedbackReferenz, Cmdl.GetCmd(eCMD.GET_SERIAL_COMMAND_STATUS));
+            SingleDeviceSettingsCommandQueue.Add(0, CmdSourceViewModel.CONNECTIONS_VM, null, Cmdl.SetCmdPar(eCMD.SET_STORE_DATA, StoreParsetNO.ToString()));
+            SingleCommandPublisher.PublishCommandQue(SingleDeviceSettingsCommandQueue, Topic.SINGLE_COMMAND_QUE);
+            SingleDeviceSettingsCommandQueue.ClearAll();
         }
         private void SetLoadParset(Object obj)
         {
             object SetLoadParsetFeedbackReferenz = FeedbackReferenz.SetLoadParset;
-            lock (_settingsQueueLock)
-            {
-                // Same order rule as in SetBootParset: the status query ends up behind the load
-                // command.
-                SingleDeviceSettingsCommandQueue.Add(0, CmdSourceViewModel.CONNECTIONS_VM, SetLoadParsetFeedbackReferenz, Cmdl.GetCmd(eCMD.GET_SERIAL_COMMAND_STATUS));
-                SingleDeviceSettingsCommandQueue.Add(0, CmdSourceViewModel.CONNECTIONS_VM, null, Cmdl.GetCmd(eCMD.GET_ACT_USER_PARSET));
-                SingleDeviceSettingsCommandQueue.Add(0, CmdSourceViewModel.CONNECTIONS_VM, null, Cmdl.SetCmdPar(eCMD.SET_LOAD_DATA, SetLoadParsetNo.ToString() ?? ""));
-                SingleCommandPublisher.PublishCommandQue(SingleDeviceSettingsCommandQueue, Topic.SINGLE_COMMAND_QUE);
-                SingleDeviceSettingsCommandQueue.ClearAll();
-            }
+            // Same order rule as in SetBootParset: the status query ends up behind the load
+            // command.
+            SingleDeviceSettingsCommandQueue.Add(0, CmdSourceViewModel.CONNECTIONS_VM, SetLoadParsetFeedbackReferenz, Cmdl.GetCmd(eCMD.GET_SERIAL_COMMAND_STATUS));
+            SingleDeviceSettingsCommandQueue.Add(0, CmdSourceViewModel.CONNECTIONS_VM, null, Cmdl.GetCmd(eCMD.GET_ACT_USER_PARSET));
+            SingleDeviceSettingsCommandQueue.Add(0, CmdSourceViewModel.CONNECTIONS_VM, null, Cmdl.SetCmdPar(eCMD.SET_LOAD_DATA, SetLoadParsetNo.ToString() ?? ""));
+            SingleCommandPublisher.PublishCommandQue(SingleDeviceSettingsCommandQueue, Topic.SINGLE_COMMAND_QUE);
+            SingleDeviceSettingsCommandQueue.ClearAll();
         }
         private void TriggerMainViewStatusUpdate()
         {
-            lock (_settingsQueueLock)
-            {
-                SingleDeviceSettingsCommandQueue.Add(0, CmdSourceViewModel.MAINWINDOW_VM, null, Cmdl.GetCmd(eCMD.GET_OPERATION_CONDITION_STATUS));
-                SingleDeviceSettingsCommandQueue.Add(0, CmdSourceViewModel.MAINWINDOW_VM, null, Cmdl.GetCmd(eCMD.GET_EVENT_CONDITION_STATUS));
-                SingleCommandPublisher.PublishCommandQue(SingleDeviceSettingsCommandQueue, Topic.SINGLE_COMMAND_QUE);
-                SingleDeviceSettingsCommandQueue.ClearAll();
-            }
+            SingleDeviceSettingsCommandQueue.Add(0, CmdSourceViewModel.MAINWINDOW_VM, null, Cmdl.GetCmd(eCMD.GET_OPERATION_CONDITION_STATUS));
+            SingleDeviceSettingsCommandQueue.Add(0, CmdSourceViewModel.MAINWINDOW_VM, null, Cmdl.GetCmd(eCMD.GET_EVENT_CONDITION_STATUS));
+            SingleCommandPublisher.PublishCommandQue(SingleDeviceSettingsCommandQueue, Topic.SINGLE_COMMAND_QUE);
+            SingleDeviceSettingsCommandQueue.ClearAll();
         }
         private void TriggerSignalStatusUpdate()
         {
-            lock (_settingsQueueLock)
-            {
-                SingleDeviceSettingsCommandQueue.Add(0, CmdSourceViewModel.CONNECTIONS_VM, null, Cmdl.GetCmd(eCMD.GET_APORT_PIN_STATUS_BYTE));
-                SingleCommandPublisher.PublishCommandQue(SingleDeviceSettingsCommandQueue, Topic.SINGLE_COMMAND_QUE);
-                SingleDeviceSettingsCommandQueue.ClearAll();
-            }
+            SingleDeviceSettingsCommandQueue.Add(0, CmdSourceViewModel.CONNECTIONS_VM, null, Cmdl.GetCmd(eCMD.GET_APORT_PIN_STATUS_BYTE));
+            SingleCommandPublisher.PublishCommandQue(SingleDeviceSettingsCommandQueue, Topic.SINGLE_COMMAND_QUE);
+            SingleDeviceSettingsCommandQueue.ClearAll();
         }
         /// <summary>
         /// The one-off read is published before the cyclic set.
@@ -1077,27 +1061,24 @@ namespace TellaRio.ViewModels
         }
         private void PublishCommandQueueOnce()
         {
-            lock (_settingsQueueLock)
+            // device specific stuff
+            foreach (var item in PolarityConfigurationItems)
             {
-                // device specific stuff
-                foreach (var item in PolarityConfigurationItems)
-                {
-                    SingleDeviceSettingsCommandQueue.Add(0, CmdSourceViewModel.CONNECTIONS_VM, null, Cmdl.GetCmd(eCMD.GET_APORT_POLARITY_PIN), item.Name);
-                }
-                SingleDeviceSettingsCommandQueue.Add(0, CmdSourceViewModel.CONNECTIONS_VM, null, Cmdl.GetCmd(eCMD.GET_APORT_PIN_STATUS_BYTE));
-                // first get all values and then update rows, not possible if done in commanque
-                SingleDeviceSettingsCommandQueue.Add(0, CmdSourceViewModel.CONNECTIONS_VM, null, Cmdl.GetCmd(eCMD.GET_ACT_USER_PARSET));
-                SingleDeviceSettingsCommandQueue.Add(0, CmdSourceViewModel.CONNECTIONS_VM, null, Cmdl.GetCmd(eCMD.GET_BOOT_SET));
-                SingleDeviceSettingsCommandQueue.Add(0, CmdSourceViewModel.CONNECTIONS_VM, null, Cmdl.GetCmd(eCMD.GET_FAN_OPERATION_MODE));
-                SingleDeviceSettingsCommandQueue.Add(0, CmdSourceViewModel.CONNECTIONS_VM, null, Cmdl.GetCmd(eCMD.GET_TEMP_BASR_OR_HOUSING));
-                SingleDeviceSettingsCommandQueue.Add(0, CmdSourceViewModel.CONNECTIONS_VM, null, Cmdl.GetCmd(eCMD.GET_FAN_OPERATION_VOLTAGE));
-                SingleDeviceSettingsCommandQueue.Add(0, CmdSourceViewModel.CONNECTIONS_VM, null, Cmdl.GetCmd(eCMD.GET_FAN_TEMP_SETPOINT));
-                SingleDeviceSettingsCommandQueue.Add(0, CmdSourceViewModel.CONNECTIONS_VM, null, Cmdl.GetCmd(eCMD.GET_AUTO_ON));
-                //kept to refresh values after commands sent from the terminal
-                UpdateCommandsQueue = SingleDeviceSettingsCommandQueue.DeepCopy();
-                SingleCommandPublisher.PublishCommandQue(SingleDeviceSettingsCommandQueue, Topic.SINGLE_COMMAND_QUE);
-                SingleDeviceSettingsCommandQueue.ClearAll();
+                SingleDeviceSettingsCommandQueue.Add(0, CmdSourceViewModel.CONNECTIONS_VM, null, Cmdl.GetCmd(eCMD.GET_APORT_POLARITY_PIN), item.Name);
             }
+            SingleDeviceSettingsCommandQueue.Add(0, CmdSourceViewModel.CONNECTIONS_VM, null, Cmdl.GetCmd(eCMD.GET_APORT_PIN_STATUS_BYTE));
+            // first get all values and then update rows, not possible if done in commanque
+            SingleDeviceSettingsCommandQueue.Add(0, CmdSourceViewModel.CONNECTIONS_VM, null, Cmdl.GetCmd(eCMD.GET_ACT_USER_PARSET));
+            SingleDeviceSettingsCommandQueue.Add(0, CmdSourceViewModel.CONNECTIONS_VM, null, Cmdl.GetCmd(eCMD.GET_BOOT_SET));
+            SingleDeviceSettingsCommandQueue.Add(0, CmdSourceViewModel.CONNECTIONS_VM, null, Cmdl.GetCmd(eCMD.GET_FAN_OPERATION_MODE));
+            SingleDeviceSettingsCommandQueue.Add(0, CmdSourceViewModel.CONNECTIONS_VM, null, Cmdl.GetCmd(eCMD.GET_TEMP_BASR_OR_HOUSING));
+            SingleDeviceSettingsCommandQueue.Add(0, CmdSourceViewModel.CONNECTIONS_VM, null, Cmdl.GetCmd(eCMD.GET_FAN_OPERATION_VOLTAGE));
+            SingleDeviceSettingsCommandQueue.Add(0, CmdSourceViewModel.CONNECTIONS_VM, null, Cmdl.GetCmd(eCMD.GET_FAN_TEMP_SETPOINT));
+            SingleDeviceSettingsCommandQueue.Add(0, CmdSourceViewModel.CONNECTIONS_VM, null, Cmdl.GetCmd(eCMD.GET_AUTO_ON));
+            //kept to refresh values after commands sent from the terminal
+            UpdateCommandsQueue = SingleDeviceSettingsCommandQueue.DeepCopy();
+            SingleCommandPublisher.PublishCommandQue(SingleDeviceSettingsCommandQueue, Topic.SINGLE_COMMAND_QUE);
+            SingleDeviceSettingsCommandQueue.ClearAll();
         }
         private void PublishCommandQueue()
         {
@@ -1589,12 +1570,9 @@ namespace TellaRio.ViewModels
 
             if (keyValuePair != null)
             {
-                lock (_settingsQueueLock)
-                {
-                    SingleDeviceSettingsCommandQueue.Add(keyValuePair.Filter, keyValuePair.Type, null, keyValuePair.CmdU);
-                    SingleCommandPublisher.PublishCommandQue(SingleDeviceSettingsCommandQueue, Topic.SINGLE_COMMAND_QUE);
-                    SingleDeviceSettingsCommandQueue.ClearAll();
-                }
+                SingleDeviceSettingsCommandQueue.Add(keyValuePair.Filter, keyValuePair.Type, null, keyValuePair.CmdU);
+                SingleCommandPublisher.PublishCommandQue(SingleDeviceSettingsCommandQueue, Topic.SINGLE_COMMAND_QUE);
+                SingleDeviceSettingsCommandQueue.ClearAll();
             }
         }    
     }
