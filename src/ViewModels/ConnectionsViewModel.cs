@@ -87,6 +87,7 @@ namespace TellaRio.ViewModels
         private bool _firstAutoconnection = true;
         private readonly List<System.IO.Ports.SerialPort> _openPorts = new();
         private readonly object _portLock = new object();
+        private readonly object _sendLock = new object();
         private ConfigLaserParameterService laserParameterService = new ConfigLaserParameterService();
 
         private IMediator _mediator = null;
@@ -1346,11 +1347,14 @@ namespace TellaRio.ViewModels
                 // myPort.serport.IsOpen is fast but when cable is disconnected during runtime u cannot evaluate it
                 if ((SelectedComPort == "SIM HP" || SelectedComPort == "SIM VANG" || myPort.serport.IsOpen) && SerConnected == true)
                 {
-                    // The timer is paused during the send, so ticks do not start a second send
-                    // meanwhile.
-                    timer.Enabled = false;
-                    SendCmdFromQue();
-                    timer.Enabled = true;
+                    // The timer is paused during the send, and the lock keeps a tick and a
+                    // finished reply (OnCommandProcessed) from picking and sending side by side.
+                    lock (_sendLock)
+                    {
+                        timer.Enabled = false;
+                        SendCmdFromQue();
+                        timer.Enabled = true;
+                    }
                 }
             }
         }
