@@ -266,10 +266,15 @@ namespace TellaRio.ViewModels
 
                 // Allow messages to be processed before publishing the maintenance queues.
 
-                FillCommandQueue();
                 // If the token is cancelled, Task.Delay throws and the empty catch swallows it, so
-                // neither the fill nor the publish below happens.
-                PublishCommandQueue();
+                // neither the fill nor the publish below happens. The constructor run and a page
+                // visit can wake together on pool threads, so the lock lets one fill and publish
+                // at a time.
+                lock (MaintenanceCommandQue)
+                {
+                    FillCommandQueue();
+                    PublishCommandQueue();
+                }
             }
             catch (Exception)
             {
@@ -294,6 +299,7 @@ namespace TellaRio.ViewModels
         /// </summary>
         private void FillCommandQueue()
         {
+            MaintenanceCommandQue.ClearAll();
 
             if (SystemStatus.GetLaserClass() == eLaserClass.RANGER)
             {
@@ -483,11 +489,13 @@ namespace TellaRio.ViewModels
             }
         }
         /// <summary>
-        /// Removes the handler before dropping subscriber2, so the mediator no longer calls into
-        /// this instance. Call at most once, because a second call finds subscriber2 null.
+        /// Cancels a pending initialization run, then removes the handler before dropping
+        /// subscriber2, so the mediator no longer calls into this instance. Call at most once,
+        /// because a second call finds subscriber2 null.
         /// </summary>
         public void Dispose()
         {
+            _initCts.Cancel();
             MultiCommandPublisher = null;
             SingleCommandPublisher = null;
             subscriber2.CMD_Response -= UpdateMaintenanceCMDs;
