@@ -745,9 +745,10 @@ namespace TellaRio.ViewModels
                     try
                     {
                         DiodeCurrentSetMax_Value = ExtractFloatFromString(diodeCurrentSetMax_A);
-                        // The active upper bound follows the device limit, so setpoint validation
-                        // uses it at once.
-                        DiodeCurrentMax_Value = DiodeCurrentSetMax_Value;
+                        // In amps mode the active upper bound follows the device limit, so setpoint
+                        // validation uses it at once. Percent mode keeps its 100.
+                        if (!CurrentSetUnitIsPercent)
+                            DiodeCurrentMax_Value = DiodeCurrentSetMax_Value;
                     }
                     catch (Exception e)
                     {
@@ -1323,7 +1324,8 @@ namespace TellaRio.ViewModels
             }
         }
         /// <summary>
-        /// The last checked mode that has a parameter list wins. With no mode checked the list is
+        /// The last checked mode that has a parameter list wins. E-Pulse and E-Track are known by
+        /// the active sub-mode that their LabelName holds. With no mode checked the list is
         /// emptied. A checked mode without its own list leaves the previous list in place.
         /// </summary>
         private void UpdateConfigurationParameterRelatedToMode()
@@ -1335,11 +1337,11 @@ namespace TellaRio.ViewModels
 
                 if (item.IsChecked)
                 {
-                    if (item.Name == "E-Pulse 1" || item.Name == "E-Pulse 2")
+                    if (item.LabelName == "E-Pulse 1" || item.LabelName == "E-Pulse 2")
                     {
                         RelatedParameterSettings = new ObservableCollection<ConfigLaserParameterDataItem>(this.EPulseParameterItems);
                     }
-                    else if (item.Name == "E-Track 1" || item.Name == "E-Track 2")
+                    else if (item.LabelName == "E-Track 1" || item.LabelName == "E-Track 2")
                     {
                         RelatedParameterSettings = new ObservableCollection<ConfigLaserParameterDataItem>(this.ETrackParameterItems);
                     }
@@ -1375,7 +1377,7 @@ namespace TellaRio.ViewModels
             set
             {
                 _relatedParameterSettings = value;
-                OnPropertyChanged(nameof(RelatedParameterSettings));
+                RaisePropertyChanged(nameof(RelatedParameterSettings));
             }
         }
         public ObservableCollection<TriggerOption> TriggerSourceSelection
@@ -1711,6 +1713,7 @@ namespace TellaRio.ViewModels
 
         private void FillCommandQueue()
         {
+            DashboardCommandQue.ClearAll();
             DashboardCommandQue.Add(ShowOn.ALL_PAGES, CmdSourceViewModel.DASHBOARD_VM, null, Cmdl.GetCmd(eCMD.GET_QSW_PRF));
             DashboardCommandQue.Add(ShowOn.ALL_PAGES, CmdSourceViewModel.DASHBOARD_VM, null, Cmdl.GetCmd(eCMD.GET_LAST_COMMANDED_DIODE1_CURRENT));
             DashboardCommandQue.Add(ShowOn.ALL_PAGES, CmdSourceViewModel.DASHBOARD_VM, null, Cmdl.GetCmd(eCMD.GET_DIODE1_CURRENT_PERCENT));
@@ -2152,8 +2155,8 @@ namespace TellaRio.ViewModels
                     PRF_Min_Value = prfMinimum;
                     break;
                 case "MODE:PWM?":
-                    // Once PWM is flagged unsupported, the reply is not evaluated and
-                    // FillCommandQueue runs instead.
+                    // Once PWM is flagged unsupported, the reply is not evaluated and the poll is
+                    // rebuilt and published without MODE:PWM?.
                     if (!(Modes?.FirstOrDefault(m => Equals(m.Name, "PWM"))?.IsNotSupported ?? false))
                     {
                         // A "?" reply starts a STAT:COND:CMD? query for MODE:PWM?. A status of "1"
@@ -2173,6 +2176,7 @@ namespace TellaRio.ViewModels
                     else
                     {
                         FillCommandQueue();
+                        PublishCommandQueue();
                     }
                     break;
                 case "MODE:CURR:APORT?":
@@ -2417,9 +2421,9 @@ namespace TellaRio.ViewModels
                     });
                     break;
                 case "DIOD1:MAXC?":
-                    // The string setter parses the limit and also sets DiodeCurrentMax_Value, so
-                    // validation uses the new limit. It runs before the lambda reads
-                    // DiodeCurrentSetMax_Value.
+                    // The string setter parses the limit and in amps mode also sets
+                    // DiodeCurrentMax_Value, so validation uses the new limit. It runs before the
+                    // lambda reads DiodeCurrentSetMax_Value.
                     DiodeCurrentSetMax_A = e.ResponseCMD;
                     DispatcherHelper.ExecuteOnUIThread(() =>
                     {
