@@ -718,6 +718,7 @@ namespace TellaRio.ViewModels
                 if (actualCurrentSetpoint != value)
                 {
                     actualCurrentSetpoint = value;
+                    RaisePropertyChanged();
 
                     try
                     {
@@ -1123,11 +1124,11 @@ namespace TellaRio.ViewModels
         }
 
         /// <summary>
-        /// Adds entries and does not clear first. Every call appends the whole list to
-        /// DashboardCommandQue.
+        /// Empties DashboardCommandQue first, so every call leaves the whole list in it once.
         /// </summary>
         private void FillCommandQueue()
         {
+            DashboardCommandQue.ClearAll();
             DashboardCommandQue.Add(ShowOn.Ranger, CmdSourceViewModel.DASHBOARD_VM, null, Cmdl.GetCmd(eCMD.GET_FAN_TEMP_SETPOINT));
             DashboardCommandQue.Add(ShowOn.Ranger, CmdSourceViewModel.DASHBOARD_VM, null, Cmdl.GetCmd(eCMD.GET_LAST_COMMANDED_DIODE1_CURRENT));
 
