@@ -239,7 +239,7 @@ namespace TellaRio.ViewModels
             set
             {
                 _myDataTable = value;
-                this.OnPropertyChanged("MyDataTable");
+                this.RaisePropertyChanged("MyDataTable");
             }
         }
 
@@ -339,12 +339,16 @@ namespace TellaRio.ViewModels
         private void SendShiftToSetPos(object obj)
         {
             // The event condition query goes first. Its reply drives IsShifting and the progress
-            // display.
-            SingleCommandList.Add(ShowOn.EventStatus_Control, source, null, Cmdl.GetCmd(eCMD.GET_EVENT_CONDITION_STATUS));              //send SHIFTING check
-            // The target spot is sent as text; SetSpot starts at 1.
-            SingleCommandList.Add(ShowOn.None, source, null, Cmdl.SetCmdPar(setSpotCmd, "", ""), SetSpot.ToString());
-            SingleCommandPublisher.PublishCommandQue(SingleCommandList, Topic.SINGLE_COMMAND_QUE);
-            SingleCommandList.ClearAll();
+            // display. The lock keeps the mode switches and spot-hour queries of other threads out
+            // of this batch.
+            lock (SingleCommandList)
+            {
+                SingleCommandList.Add(ShowOn.EventStatus_Control, source, null, Cmdl.GetCmd(eCMD.GET_EVENT_CONDITION_STATUS));              //send SHIFTING check
+                // The target spot is sent as text; SetSpot starts at 1.
+                SingleCommandList.Add(ShowOn.None, source, null, Cmdl.SetCmdPar(setSpotCmd, "", ""), SetSpot.ToString());
+                SingleCommandPublisher.PublishCommandQue(SingleCommandList, Topic.SINGLE_COMMAND_QUE);
+                SingleCommandList.ClearAll();
+            }
         }
 
         private async Task SendEnableShifterMode()
@@ -353,10 +357,13 @@ namespace TellaRio.ViewModels
             {
                 // A mode query followed by a set to 1 (on), published as one batch from a pool
                 // thread.
-                SingleCommandList.Add(ShowOn.None, source, null, Cmdl.GetCmd(getModeCmd));              //send SHIFTER ON OFF control
-                SingleCommandList.Add(ShowOn.None, source, null, Cmdl.SetCmdPar(setModeCmd, "", ""), Convert.ToString(1));
-                SingleCommandPublisher.PublishCommandQue(SingleCommandList, Topic.SINGLE_COMMAND_QUE);
-                SingleCommandList.ClearAll();
+                lock (SingleCommandList)
+                {
+                    SingleCommandList.Add(ShowOn.None, source, null, Cmdl.GetCmd(getModeCmd));              //send SHIFTER ON OFF control
+                    SingleCommandList.Add(ShowOn.None, source, null, Cmdl.SetCmdPar(setModeCmd, "", ""), Convert.ToString(1));
+                    SingleCommandPublisher.PublishCommandQue(SingleCommandList, Topic.SINGLE_COMMAND_QUE);
+                    SingleCommandList.ClearAll();
+                }
             });
         }
 
@@ -366,10 +373,13 @@ namespace TellaRio.ViewModels
             await Task.Run(() =>
             {
                 // Same batch as enabling, with 0 (off).
-                SingleCommandList.Add(ShowOn.None, source, null, Cmdl.GetCmd(getModeCmd));              //send SHIFTER ON OFF control
-                SingleCommandList.Add(ShowOn.None, source, null, Cmdl.SetCmdPar(setModeCmd, "", ""), Convert.ToString(0));
-                SingleCommandPublisher.PublishCommandQue(SingleCommandList, Topic.SINGLE_COMMAND_QUE);
-                SingleCommandList.ClearAll();
+                lock (SingleCommandList)
+                {
+                    SingleCommandList.Add(ShowOn.None, source, null, Cmdl.GetCmd(getModeCmd));              //send SHIFTER ON OFF control
+                    SingleCommandList.Add(ShowOn.None, source, null, Cmdl.SetCmdPar(setModeCmd, "", ""), Convert.ToString(0));
+                    SingleCommandPublisher.PublishCommandQue(SingleCommandList, Topic.SINGLE_COMMAND_QUE);
+                    SingleCommandList.ClearAll();
+                }
             });
         }
         #endregion
@@ -437,14 +447,17 @@ namespace TellaRio.ViewModels
             {
                 // Spots run from 1 to MaxSpots inclusive. With MaxSpots 4, the queries carry
                 // parameters "1" to "4".
-                for (uint i=1; i <= MaxSpots; i++)
+                lock (SingleCommandList)
                 {
-                    AddGetSpotHoursCMDToQue(i);
+                    for (uint i=1; i <= MaxSpots; i++)
+                    {
+                        AddGetSpotHoursCMDToQue(i);
+                    }
+                    // Clearing after the publish leaves the shared list empty for the next batch.
+                    // The other senders hold the same lock, so none adds before the clear.
+                    SingleCommandPublisher.PublishCommandQue(SingleCommandList, Topic.SINGLE_COMMAND_QUE);
+                    SingleCommandList.ClearAll();
                 }
-                // Clearing after the publish leaves the shared list empty for the next batch. Any
-                // other sender that adds before the clear would have its commands dropped.
-                SingleCommandPublisher.PublishCommandQue(SingleCommandList, Topic.SINGLE_COMMAND_QUE);
-                SingleCommandList.ClearAll();
             }
         }
 

@@ -466,7 +466,7 @@ namespace TellaRio.ViewModels
             set
             {
                 _myDataTable = value;
-                OnPropertyChanged("MyDataTable");
+                RaisePropertyChanged("MyDataTable");
             }
         }
 
@@ -547,32 +547,42 @@ namespace TellaRio.ViewModels
         private void SendStartShiftProcedure(object obj)
         {
             // Queues an event condition request ahead of the shift command; its reply updates
-            // ShiftProcedureActive. The list is cleared after publishing so it can be reused.
-            SingleCommandList.Add(ShowOn.CONSOLE, CmdSourceViewModel.EXPLORER_HP_TWOSPOTSHIFTER_VM, null, Cmdl.GetCmd(eCMD.GET_EVENT_CONDITION_STATUS));
-            SingleCommandList.Add(ShowOn.ALL, CmdSourceViewModel.EXPLORER_HP_TWOSPOTSHIFTER_VM, null, Cmdl.SetCmdPar(eCMD.SET_THG_SHIFTER_SHIFTING, " shift", ""));
-            SingleCommandPublisher.PublishCommandQue(SingleCommandList, Topic.SINGLE_COMMAND_QUE);
-            SingleCommandList.ClearAll();
+            // ShiftProcedureActive. The list is cleared after publishing so it can be reused, and
+            // the lock keeps the mode switches on pool threads out of the batch meanwhile.
+            lock (SingleCommandList)
+            {
+                SingleCommandList.Add(ShowOn.CONSOLE, CmdSourceViewModel.EXPLORER_HP_TWOSPOTSHIFTER_VM, null, Cmdl.GetCmd(eCMD.GET_EVENT_CONDITION_STATUS));
+                SingleCommandList.Add(ShowOn.ALL, CmdSourceViewModel.EXPLORER_HP_TWOSPOTSHIFTER_VM, null, Cmdl.SetCmdPar(eCMD.SET_THG_SHIFTER_SHIFTING, " shift", ""));
+                SingleCommandPublisher.PublishCommandQue(SingleCommandList, Topic.SINGLE_COMMAND_QUE);
+                SingleCommandList.ClearAll();
+            }
         }
 
         async Task SendEnableShifterMode()
         {
             await Task.Run(() => {
-                SingleCommandList.Add(ShowOn.ALL, CmdSourceViewModel.EXPLORER_HP_TWOSPOTSHIFTER_VM, null, Cmdl.GetCmd(eCMD.GET_THG_SHIFTER_MODE));
-                // Queues a mode read ahead of setting the mode to 1; the read's reply reaches
-                // ShiftMode through SetShiftMode.
-                SingleCommandList.Add(ShowOn.ALL, CmdSourceViewModel.EXPLORER_HP_TWOSPOTSHIFTER_VM, null, Cmdl.GetCmdPar(eCMD.SET_THG_SHIFTER_MODE, System.Convert.ToString(1), ""));
-                SingleCommandPublisher.PublishCommandQue(SingleCommandList, Topic.SINGLE_COMMAND_QUE);
-                SingleCommandList.ClearAll();
+                lock (SingleCommandList)
+                {
+                    SingleCommandList.Add(ShowOn.ALL, CmdSourceViewModel.EXPLORER_HP_TWOSPOTSHIFTER_VM, null, Cmdl.GetCmd(eCMD.GET_THG_SHIFTER_MODE));
+                    // Queues a mode read ahead of setting the mode to 1; the read's reply reaches
+                    // ShiftMode through SetShiftMode.
+                    SingleCommandList.Add(ShowOn.ALL, CmdSourceViewModel.EXPLORER_HP_TWOSPOTSHIFTER_VM, null, Cmdl.GetCmdPar(eCMD.SET_THG_SHIFTER_MODE, System.Convert.ToString(1), ""));
+                    SingleCommandPublisher.PublishCommandQue(SingleCommandList, Topic.SINGLE_COMMAND_QUE);
+                    SingleCommandList.ClearAll();
+                }
             }) ;
         }
 
         async Task SendDisableShifterMode()
         {
             await Task.Run(() => {
-                SingleCommandList.Add(ShowOn.ALL, CmdSourceViewModel.EXPLORER_HP_TWOSPOTSHIFTER_VM, null, Cmdl.GetCmd(eCMD.GET_THG_SHIFTER_MODE));
-                SingleCommandList.Add(ShowOn.ALL, CmdSourceViewModel.EXPLORER_HP_TWOSPOTSHIFTER_VM, null, Cmdl.GetCmdPar(eCMD.SET_THG_SHIFTER_MODE, Convert.ToString(0), ""));
-                SingleCommandPublisher.PublishCommandQue(SingleCommandList, Topic.SINGLE_COMMAND_QUE);
-                SingleCommandList.ClearAll();
+                lock (SingleCommandList)
+                {
+                    SingleCommandList.Add(ShowOn.ALL, CmdSourceViewModel.EXPLORER_HP_TWOSPOTSHIFTER_VM, null, Cmdl.GetCmd(eCMD.GET_THG_SHIFTER_MODE));
+                    SingleCommandList.Add(ShowOn.ALL, CmdSourceViewModel.EXPLORER_HP_TWOSPOTSHIFTER_VM, null, Cmdl.GetCmdPar(eCMD.SET_THG_SHIFTER_MODE, Convert.ToString(0), ""));
+                    SingleCommandPublisher.PublishCommandQue(SingleCommandList, Topic.SINGLE_COMMAND_QUE);
+                    SingleCommandList.ClearAll();
+                }
             });
         }
         bool ConvertResponseToBool (string response)

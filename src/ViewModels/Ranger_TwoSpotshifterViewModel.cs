@@ -563,7 +563,7 @@ namespace TellaRio.ViewModels
             set
             {
                 _myDataTable = value;
-                OnPropertyChanged("MyDataTable");
+                RaisePropertyChanged("MyDataTable");
             }
         }
 
@@ -666,24 +666,31 @@ namespace TellaRio.ViewModels
 
         private void SendStartShiftProcedure(object obj)
         {
-            // Queries the event condition status first, then sends the shift command.
-            SingleCommandList.Add(ShowOn.ShowOnAll, CmdSourceViewModel.RANGER_TWOSPOTSHIFTER_VM, null, this.Cmdl.GetCmd(eCMD.GET_EVENT_CONDITION_STATUS));
-            SingleCommandList.Add(ShowOn.ShowOnResponse, CmdSourceViewModel.RANGER_TWOSPOTSHIFTER_VM, null, this.Cmdl.SetCmdPar(eCMD.SET_THG_SHIFTER_SHIFTING, " shift", ""));
-            this.SingleCommandPublisher.PublishCommandQue(SingleCommandList, Topic.SINGLE_COMMAND_QUE);
-            // Empties the shared queue so the next command sequence does not include these
-            // entries.
-            this.SingleCommandList.ClearAll();
+            // Queries the event condition status first, then sends the shift command. The lock
+            // keeps the mode switches on pool threads out of this batch.
+            lock (SingleCommandList)
+            {
+                SingleCommandList.Add(ShowOn.ShowOnAll, CmdSourceViewModel.RANGER_TWOSPOTSHIFTER_VM, null, this.Cmdl.GetCmd(eCMD.GET_EVENT_CONDITION_STATUS));
+                SingleCommandList.Add(ShowOn.ShowOnResponse, CmdSourceViewModel.RANGER_TWOSPOTSHIFTER_VM, null, this.Cmdl.SetCmdPar(eCMD.SET_THG_SHIFTER_SHIFTING, " shift", ""));
+                this.SingleCommandPublisher.PublishCommandQue(SingleCommandList, Topic.SINGLE_COMMAND_QUE);
+                // Empties the shared queue so the next command sequence does not include these
+                // entries.
+                this.SingleCommandList.ClearAll();
+            }
         }
 
         private async Task SendEnableShifterMode()
         {
             await Task.Run(() =>
             {
-                SingleCommandList.Add(ShowOn.ShowOnResponse, CmdSourceViewModel.RANGER_TWOSPOTSHIFTER_VM, null, this.Cmdl.GetCmd(eCMD.GET_THG_SHIFTER_MODE));
-                // Queries the current shift mode, then sets it to 1 (on).
-                SingleCommandList.Add(ShowOn.ShowOnResponse, CmdSourceViewModel.RANGER_TWOSPOTSHIFTER_VM, null, this.Cmdl.GetCmdPar(eCMD.SET_THG_SHIFTER_MODE, Convert.ToString(1), ""));
-                this.SingleCommandPublisher.PublishCommandQue(SingleCommandList, Topic.SINGLE_COMMAND_QUE);
-                this.SingleCommandList.ClearAll();
+                lock (SingleCommandList)
+                {
+                    SingleCommandList.Add(ShowOn.ShowOnResponse, CmdSourceViewModel.RANGER_TWOSPOTSHIFTER_VM, null, this.Cmdl.GetCmd(eCMD.GET_THG_SHIFTER_MODE));
+                    // Queries the current shift mode, then sets it to 1 (on).
+                    SingleCommandList.Add(ShowOn.ShowOnResponse, CmdSourceViewModel.RANGER_TWOSPOTSHIFTER_VM, null, this.Cmdl.GetCmdPar(eCMD.SET_THG_SHIFTER_MODE, Convert.ToString(1), ""));
+                    this.SingleCommandPublisher.PublishCommandQue(SingleCommandList, Topic.SINGLE_COMMAND_QUE);
+                    this.SingleCommandList.ClearAll();
+                }
             });            
         }
 
@@ -691,11 +698,14 @@ namespace TellaRio.ViewModels
         {
             await Task.Run(() =>
             {
-                SingleCommandList.Add(ShowOn.ShowOnResponse, CmdSourceViewModel.RANGER_TWOSPOTSHIFTER_VM, null, this.Cmdl.GetCmd(eCMD.GET_THG_SHIFTER_MODE));
-                // Queries the current shift mode, then sets it to 0 (off).
-                SingleCommandList.Add(ShowOn.ShowOnResponse, CmdSourceViewModel.RANGER_TWOSPOTSHIFTER_VM, null, this.Cmdl.GetCmdPar(eCMD.SET_THG_SHIFTER_MODE, Convert.ToString(0), ""));
-                this.SingleCommandPublisher.PublishCommandQue(SingleCommandList, Topic.SINGLE_COMMAND_QUE);
-                this.SingleCommandList.ClearAll();
+                lock (SingleCommandList)
+                {
+                    SingleCommandList.Add(ShowOn.ShowOnResponse, CmdSourceViewModel.RANGER_TWOSPOTSHIFTER_VM, null, this.Cmdl.GetCmd(eCMD.GET_THG_SHIFTER_MODE));
+                    // Queries the current shift mode, then sets it to 0 (off).
+                    SingleCommandList.Add(ShowOn.ShowOnResponse, CmdSourceViewModel.RANGER_TWOSPOTSHIFTER_VM, null, this.Cmdl.GetCmdPar(eCMD.SET_THG_SHIFTER_MODE, Convert.ToString(0), ""));
+                    this.SingleCommandPublisher.PublishCommandQue(SingleCommandList, Topic.SINGLE_COMMAND_QUE);
+                    this.SingleCommandList.ClearAll();
+                }
             });
         }
 
