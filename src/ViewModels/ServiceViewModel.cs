@@ -482,8 +482,9 @@ namespace TellaRio.ViewModels
                 {
                     if (obj.ToString() == "ON")
                     {
-                        // The status query is queued before the set command. Its reply arrives
-                        // through UpdateServiceCMD and clears CommandSendBlocked_Diode_TEC.
+                        // The status query is queued before the set command, and the single queue
+                        // sends a batch last entry first, so the query follows the set. Its reply
+                        // arrives through UpdateServiceCMD and clears CommandSendBlocked_Diode_TEC.
                         SingleCommandList.Add(ShowOn.ALL_PAGES,
                             CmdSourceViewModel.SERVICE_VM,
                             null, Cmdl.GetCmd(eCMD.GET_DIODE1_REGULATOR_STATUS));
@@ -786,13 +787,15 @@ namespace TellaRio.ViewModels
             PublishCommandQueue();
         }
         /// <summary>
-        /// The laser class is read once per fill. For RANGER the poll also covers UV and IR power,
-        /// gain, noise, calibration factor and the shutter state. Other classes poll only the user
-        /// level, the temperatures and set points, the fan mode and the regulator states. All
-        /// entries are marked SERVICE_PAGE_ONLY, whereas the one-off commands use ALL_PAGES.
+        /// Each fill empties the poll first. The laser class is read once per fill. For RANGER the
+        /// poll also covers UV and IR power, gain, noise, calibration factor and the shutter state.
+        /// Other classes poll only the user level, the temperatures and set points, the fan mode
+        /// and the regulator states. All entries are marked SERVICE_PAGE_ONLY, whereas the one-off
+        /// commands use ALL_PAGES.
         /// </summary>
         private void FillCommandQueue()
         {
+            ServiceCommandQue.ClearAll();
             if (SystemStatus.GetLaserClass() == eLaserClass.RANGER)
             {
                 ServiceCommandQue.Add(
