@@ -842,25 +842,25 @@ namespace TellaRio.ViewModels
                 }, linkedCts.Token);
             }
         }
-        public async void StartThread()
+        public async void StartComPortSearch()
         {
             await CheckComPortsAsync();
         }
         private Task ComportSelectionCommand(object parameter)
         {
-            if (parameter is Model.ConnectionModel.ComportLasersystems itemWithTrueProperty)
+            if (parameter is Model.ConnectionModel.ComportLasersystems laserSystem)
             {
                 ComPorts = GetSortedAvailableComports(); //If ComPorts has been refreshed once by autodetection not all are shown since the combobox does not refresh correctly
-                if (itemWithTrueProperty.autoConnectOnBoot)
+                if (laserSystem.autoConnectOnBoot)
                 {
-                    SelectedComPort = itemWithTrueProperty.comport;
-                    SelectedBaudrate = itemWithTrueProperty.baudrate;
-                    Properties.Settings.Default.ComportLastTime = itemWithTrueProperty.comport;
-                    Properties.Settings.Default.BaudrateLastTime = itemWithTrueProperty.baudrate;
-                    Properties.Settings.Default.AutoConnectLasersystemLastTime = itemWithTrueProperty.SystemSignature;
+                    SelectedComPort = laserSystem.comport;
+                    SelectedBaudrate = laserSystem.baudrate;
+                    Properties.Settings.Default.ComportLastTime = laserSystem.comport;
+                    Properties.Settings.Default.BaudrateLastTime = laserSystem.baudrate;
+                    Properties.Settings.Default.AutoConnectLasersystemLastTime = laserSystem.SystemSignature;
                 }
                 // Unchecking an entry sets the option back to no auto connect.
-                ConnectToSpecificLaser = itemWithTrueProperty.autoConnectOnBoot;
+                ConnectToSpecificLaser = laserSystem.autoConnectOnBoot;
             }
             return Task.CompletedTask;
         }
@@ -1565,12 +1565,12 @@ namespace TellaRio.ViewModels
             // Matches by prefix. For example, "MODE:AUTOON 1" from the terminal gives
             // "MODE:AUTOON", which selects the first stored query starting with it. Only that
             // first match is sent again, and no match sends nothing.
-            var keyValuePair = UpdateCommandsQueue.CMD_List.FirstOrDefault(cmd =>
+            var matchingQuery = UpdateCommandsQueue.CMD_List.FirstOrDefault(cmd =>
                 cmd.CmdU.StartsWith(sendedCommandFromTerminal, StringComparison.OrdinalIgnoreCase));
 
-            if (keyValuePair != null)
+            if (matchingQuery != null)
             {
-                SingleDeviceSettingsCommandQueue.Add(keyValuePair.Filter, keyValuePair.Type, null, keyValuePair.CmdU);
+                SingleDeviceSettingsCommandQueue.Add(matchingQuery.Filter, matchingQuery.Type, null, matchingQuery.CmdU);
                 SingleCommandPublisher.PublishCommandQue(SingleDeviceSettingsCommandQueue, Topic.SINGLE_COMMAND_QUE);
                 SingleDeviceSettingsCommandQueue.ClearAll();
             }
