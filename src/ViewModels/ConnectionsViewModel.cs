@@ -615,7 +615,7 @@ namespace TellaRio.ViewModels
         /// </summary>
         private void ConntectToSerialInterface()
         {
-            int baudrate = Convert.ToInt32(SelectedBaudrate);
+            int baudrate = SelectedBaudrate;
             if (myPort.serport != null || myPort.LaserSimulation)
             {
                 if (myPort.LaserSimulation || myPort.serport.IsOpen)
@@ -993,10 +993,9 @@ namespace TellaRio.ViewModels
         }
         private void SetBootParset(Object obj)
         {
-            object SetBootParsetFeedbackReferenz = FeedbackReferenz.SetBootParset;
             // After the reversed copy in UpdateSingleCMDQueue, this status query with the feedback
             // reference is added after the set command, so its result follows the set.
-            SingleDeviceSettingsCommandQueue.Add(0, CmdSourceViewModel.CONNECTIONS_VM, SetBootParsetFeedbackReferenz, Cmdl.GetCmd(eCMD.GET_SERIAL_COMMAND_STATUS));
+            SingleDeviceSettingsCommandQueue.Add(0, CmdSourceViewModel.CONNECTIONS_VM, FeedbackReferenz.SetBootParset, Cmdl.GetCmd(eCMD.GET_SERIAL_COMMAND_STATUS));
             SingleDeviceSettingsCommandQueue.Add(0, CmdSourceViewModel.CONNECTIONS_VM, null, Cmdl.GetCmd(eCMD.GET_BOOT_SET));
             SingleDeviceSettingsCommandQueue.Add(0, CmdSourceViewModel.CONNECTIONS_VM, null, Cmdl.SetCmdPar(eCMD.SET_BOOT_SET, Convert.ToString(SetBootParsetNO) ?? ""));
             SingleCommandPublisher.PublishCommandQue(SingleDeviceSettingsCommandQueue, Topic.SINGLE_COMMAND_QUE);
@@ -1006,20 +1005,18 @@ namespace TellaRio.ViewModels
         }
         private void StoreParset(Object obj)
         {
-            object StoreParsetFeedbackReferenz = FeedbackReferenz.StoreParset;
             // Same order rule as in SetBootParset: the status query ends up behind the store
             // command.
-            SingleDeviceSettingsCommandQueue.Add(0, CmdSourceViewModel.CONNECTIONS_VM, StoreParsetFeedbackReferenz, Cmdl.GetCmd(eCMD.GET_SERIAL_COMMAND_STATUS));
+            SingleDeviceSettingsCommandQueue.Add(0, CmdSourceViewModel.CONNECTIONS_VM, FeedbackReferenz.StoreParset, Cmdl.GetCmd(eCMD.GET_SERIAL_COMMAND_STATUS));
             SingleDeviceSettingsCommandQueue.Add(0, CmdSourceViewModel.CONNECTIONS_VM, null, Cmdl.SetCmdPar(eCMD.SET_STORE_DATA, StoreParsetNO.ToString()));
             SingleCommandPublisher.PublishCommandQue(SingleDeviceSettingsCommandQueue, Topic.SINGLE_COMMAND_QUE);
             SingleDeviceSettingsCommandQueue.ClearAll();
         }
         private void SetLoadParset(Object obj)
         {
-            object SetLoadParsetFeedbackReferenz = FeedbackReferenz.SetLoadParset;
             // Same order rule as in SetBootParset: the status query ends up behind the load
             // command.
-            SingleDeviceSettingsCommandQueue.Add(0, CmdSourceViewModel.CONNECTIONS_VM, SetLoadParsetFeedbackReferenz, Cmdl.GetCmd(eCMD.GET_SERIAL_COMMAND_STATUS));
+            SingleDeviceSettingsCommandQueue.Add(0, CmdSourceViewModel.CONNECTIONS_VM, FeedbackReferenz.SetLoadParset, Cmdl.GetCmd(eCMD.GET_SERIAL_COMMAND_STATUS));
             SingleDeviceSettingsCommandQueue.Add(0, CmdSourceViewModel.CONNECTIONS_VM, null, Cmdl.GetCmd(eCMD.GET_ACT_USER_PARSET));
             SingleDeviceSettingsCommandQueue.Add(0, CmdSourceViewModel.CONNECTIONS_VM, null, Cmdl.SetCmdPar(eCMD.SET_LOAD_DATA, SetLoadParsetNo.ToString() ?? ""));
             SingleCommandPublisher.PublishCommandQue(SingleDeviceSettingsCommandQueue, Topic.SINGLE_COMMAND_QUE);
@@ -1213,8 +1210,7 @@ namespace TellaRio.ViewModels
             cmdQueStatus.ClearAll();
             cmdQue.ClearAll();
             myPort.WaitForResponse(false);
-            CMD_Result IDN = new CMD_Result("*idn?", "*idn?");
-            cmdQue.Add(0, CmdSourceViewModel.MAINWINDOW_VM, 1, IDN);        }
+            cmdQue.Add(0, CmdSourceViewModel.MAINWINDOW_VM, 1, new CMD_Result("*idn?", "*idn?"));        }
         private void OnCommandProcessed(object sender, EventArgs e)
         {
             //Helper function to ensure command spacing of 300ms  
@@ -1464,8 +1460,7 @@ namespace TellaRio.ViewModels
                         // text unchanged.
                         if (statusResponse == 0)
                         {
-                            var destinationObject = e.DestinationObject;
-                            if (destinationObject is FeedbackReferenz _feedback)
+                            if (e.DestinationObject is FeedbackReferenz _feedback)
                             {
                                 switch (_feedback)
                                 {
