@@ -35,8 +35,8 @@ namespace TellaRio.ViewModels
         private ObservableCollection<TellaRio.Model.ConnectionModel.ComportLasersystems> comportLaserSystemItems;
         private Visibility comportSearchProgerssbarVisibility = Visibility.Hidden;
         /// <summary>
-        /// These values are persisted in Settings.AutoConnectOption and compared as raw 1 and 2 in
-        /// this class, so renumbering breaks stored settings and those checks.
+        /// These values are persisted in Settings.AutoConnectOption, so renumbering breaks stored
+        /// settings.
         /// </summary>
         public enum CheckBoxOption
         {
@@ -789,9 +789,9 @@ namespace TellaRio.ViewModels
                             {
                                 DispatcherHelper.ExecuteOnUIThread(() =>
                                 {
-                                    // 2 is CheckBoxOption.FirstLaser. The found port becomes both
-                                    // the current selection and the stored one.
-                                    if (Properties.Settings.Default.AutoConnectOption == 2)
+                                    // The found port becomes both the current selection and the
+                                    // stored one.
+                                    if (Properties.Settings.Default.AutoConnectOption == (int)CheckBoxOption.FirstLaser)
                                     {
                                         SelectedComPort = portName;
                                         SelectedBaudrate = baudRate;
@@ -1122,9 +1122,9 @@ namespace TellaRio.ViewModels
 
             SelectedComPort = Settings.Default.ComportLastTime;
             SelectedBaudrate = Settings.Default.BaudrateLastTime;
-            // Raw values 1 and 2 are CheckBoxOption.SpecificLaser and FirstLaser. Either one makes
-            // the first pass of the loop below connect with the stored port and baud rate.
-            serialConnectionButtonTipped = (Settings.Default.AutoConnectOption == 1 || Settings.Default.AutoConnectOption == 2);
+            // Either option makes the first pass of the loop below connect with the stored port and
+            // baud rate.
+            serialConnectionButtonTipped = (Settings.Default.AutoConnectOption == (int)CheckBoxOption.SpecificLaser || Settings.Default.AutoConnectOption == (int)CheckBoxOption.FirstLaser);
 
             while (true) //serial thread
             {
