@@ -580,15 +580,15 @@ namespace TellaRio.ViewModels
                 }
             }
         }
-        private string faulthistory = "";
+        private string faultListLast = "";
         public string FaultListLast
         {
-            get => faulthistory;
+            get => faultListLast;
             set
             {
-                if (faulthistory != value)
+                if (faultListLast != value)
                 {
-                    faulthistory = value;
+                    faultListLast = value;
                     RaisePropertyChanged(nameof(FaultListLast));
                 }
             }
@@ -1857,8 +1857,7 @@ namespace TellaRio.ViewModels
                     {
                         // Any positive integer counts as standby. A non-numeric reply counts as
                         // not in standby.
-                        bool isStandby1 = int.TryParse(e.ResponseCMD, out var isStandby2) && isStandby2 > 0;
-                        this.isStandby = isStandby1;
+                        this.isStandby = int.TryParse(e.ResponseCMD, out var standbyValue) && standbyValue > 0;
 
                         break;
                     }
