@@ -502,8 +502,7 @@ namespace TellaRio.ViewModels
                     }
 
                     stopwatch.Stop();
-                    long ExecTime = stopwatch.ElapsedMilliseconds;
-                    Trace.WriteLine($"{DateTime.Now.ToString()} ********* convert Power execution duration:{ExecTime.ToString()}ms*******");
+                    Trace.WriteLine($"{DateTime.Now.ToString()} ********* convert Power execution duration:{stopwatch.ElapsedMilliseconds.ToString()}ms*******");
                     Trace.Flush();
                 }
             }
@@ -1171,8 +1170,6 @@ namespace TellaRio.ViewModels
             {
                 int index = e.NewIndex;
                 string propName = e.PropertyDescriptor.Name; // e.g. "IconColor"
-
-                var item = MenuButtons[index];
 
                 // re-raise an index-based path, e.g. "MenuButtons[9].IconColor"
                 RaisePropertyChanged($"{nameof(MenuButtons)}[{index}].{propName}");
@@ -1908,8 +1905,7 @@ namespace TellaRio.ViewModels
                                 GetSubFaultsFromLaser(actFaultNumbers);
                             }
                             stopWatch.Stop();
-                            long ExecTime = stopWatch.ElapsedMilliseconds;
-                            Trace.WriteLine($"{DateTime.Now.ToString()} *********READ:FAULT:LIST? execution duration:{ExecTime.ToString()}ms*******");
+                            Trace.WriteLine($"{DateTime.Now.ToString()} *********READ:FAULT:LIST? execution duration:{stopWatch.ElapsedMilliseconds.ToString()}ms*******");
                             Trace.Flush();
                         }
                         break;
