@@ -1778,7 +1778,7 @@ namespace TellaRio.ViewModels
             // Class value 0 means the IDN has not yet resolved to a laser class. In that case, or
             // when the class differs from the last one applied, the IDN is evaluated again on
             // every *idn? reply.
-            if ((local_LaserClass != LaserClassLast) || (uint)local_LaserClass == 0)
+            if ((local_LaserClass != LaserClassLast) || local_LaserClass == eLaserClass.UNKNOW)
             {
                 await SystemStatus.SetSystemIdnAsync(idn);
                 local_LaserClass = SystemStatus.GetLaserClass();
@@ -1786,7 +1786,7 @@ namespace TellaRio.ViewModels
                 // The command list, poll queues and views are rebuilt only once a class is known.
                 // LaserClassLast is updated last, so an unresolved IDN is retried on the next
                 // reply.
-                if ((uint)local_LaserClass != 0)
+                if (local_LaserClass != eLaserClass.UNKNOW)
                 {
 
                     Cmdl.FillList(local_LaserClass);
