@@ -1834,7 +1834,6 @@ namespace TellaRio.ViewModels
         /// </summary>
         public void CmdResponseEvent(object sender, ResponseDetails e)
         {
-            uint userlevel = 0;
             string actFaultNumbers = string.Empty;
 
             switch (e.RequestCMD)
