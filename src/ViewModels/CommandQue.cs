@@ -144,8 +144,7 @@ namespace TellaRio.ViewModels
         {
             try
             {
-                CmdTable tmp = CMD_List.First(s => s.O == o);
-                CMD_List.Remove(tmp);
+                CMD_List.Remove(CMD_List.First(s => s.O == o));
             }
             catch { };
         }
