@@ -459,10 +459,10 @@ namespace TellaRio.ViewModels
         }
 
         /// <summary>
-        /// e must be a CmdSourceViewModel value for the reply to be published. The request is
+        /// destinationEnum must be a CmdSourceViewModel value for the reply to be published. The request is
         /// recorded before writing, so a quick reply finds it.
         /// </summary>
-        public void SendDataToSerialPort(ushort e, object o, string data, string dataParameter, float scale, string unit)
+        public void SendDataToSerialPort(ushort destinationEnum, object destinationObject, string data, string dataParameter, float scale, string unit)
         {
             string dataToSend = string.Empty;
 
@@ -488,8 +488,8 @@ namespace TellaRio.ViewModels
             }
 
             responseDetails.RequestCMD = data;
-            responseDetails.DestinationObject = o;
-            responseDetails.DestinationEnum = e;
+            responseDetails.DestinationObject = destinationObject;
+            responseDetails.DestinationEnum = destinationEnum;
             responseDetails.Scale = scale;
             responseDetails.Unit = unit;
 
