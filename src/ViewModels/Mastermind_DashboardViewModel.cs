@@ -1096,9 +1096,9 @@ namespace TellaRio.ViewModels
             SelectedItems = new ObservableCollection<TriggerOption>();
 
             // Defaults that apply until the QSW:PRF:MAX? and DIOD1:MAXC? replies arrive.
-            PRF_SetPoint_Value = 40000;
-            PRF_Max_Value = 100000;
-            DiodeCurrentSetMax_Value = 6;
+            PRF_SetPoint_Value = Mastermind_DefaultValues.PRF_Setpoint;
+            PRF_Max_Value = Mastermind_DefaultValues.PRF_MaxValue;
+            DiodeCurrentSetMax_Value = Mastermind_DefaultValues.DiodeMaxCurrent;
             DashboardCommandQue = new CommandQue();
 
             SingleCommandList = new CommandQue();

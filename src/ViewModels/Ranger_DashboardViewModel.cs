@@ -85,7 +85,7 @@ namespace TellaRio.ViewModels
 
         //Diode Current Mode GroupBox variables
 
-        private float regulatorCMDSetpoint_Buffer = 125;
+        private float regulatorCMDSetpoint_Buffer = Ranger_DefaultValues.PowerRegulatorSetpoint;
         /// <summary>
         /// Stays 1 until a CONFIG:PARSET:ACT? reply overwrites it. SET_STORE_DATA sends this
         /// number.
@@ -1052,14 +1052,14 @@ namespace TellaRio.ViewModels
             CurrentSetInputCaptureTimer.setElapsedEvent(SendCompletedInputCurrentSetPoint);
 
             //==================  Default values for the power setpoint
-            PowerRegulatorSetPoint_Value = 125;
+            PowerRegulatorSetPoint_Value = Ranger_DefaultValues.PowerRegulatorSetpoint;
 
             // Defaults that apply until device replies arrive. Both minimums stay 0 until their
             // replies overwrite them.
-            PowerRegulatorSetMax_Value = 200;
+            PowerRegulatorSetMax_Value = Ranger_DefaultValues.PowerRegulatorMaxValue;
 
             //================== Default Max value for Current Setpoint
-            DiodeCurrentSetMax_Value = 6;
+            DiodeCurrentSetMax_Value = Ranger_DefaultValues.DiodeMaxCurrent;
 
             DashboardCommandQue = new CommandQue();
 
