@@ -314,7 +314,6 @@ namespace TellaRio.ViewModels
             float n;
             float.TryParse(match.Groups[1].Value, NumberStyles.Float, new CultureInfo("en-US"), out n);
 
-            string letters = match.Groups[2].Value;
             return n;
         }
 
@@ -406,7 +405,7 @@ namespace TellaRio.ViewModels
                     // Stored rounded to two decimals, so 4.567 becomes 4.57. The check above
                     // compares the unrounded value, so assigning 4.571 while 4.57 is stored still
                     // raises a change.
-                    currentCMDSetpoint_Buffer = (float)Math.Round((double)value, 2);
+                    currentCMDSetpoint_Buffer = (float)Math.Round(value, 2);
                     // Notify UI that it should display the new value
                     RaisePropertyChanged(nameof(CurrentCMDSetpoint_Buffer));
                 }
@@ -2128,7 +2127,7 @@ namespace TellaRio.ViewModels
                         ApplyFilters();
                         // Integer percentage of the maximum, e.g. 40000 / (100000 / 100) = 40. A
                         // PRF_Max_Value below 100 makes the divisor 0 and throws.
-                        ActualPRFSetpoint_percentage = (uint)(uint_actualprf / (PRF_Max_Value / 100));
+                        ActualPRFSetpoint_percentage = uint_actualprf / (PRF_Max_Value / 100);
                     });
                     break;
                 case "READ:EPULSE:PTIME:MAX?":

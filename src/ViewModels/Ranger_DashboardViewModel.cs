@@ -703,7 +703,6 @@ namespace TellaRio.ViewModels
             // matches "1.2".
             float.TryParse(matches.Groups[1].Value, NumberStyles.Float,
                 new CultureInfo("en-US"), out number);
-            var stringInUnit = matches.Groups[2].Value;
             return number;
         }
 
@@ -873,9 +872,7 @@ namespace TellaRio.ViewModels
         {
             // The status query carries this tag. UpdateDashboardCMD shows "Ok" only for a
             // STAT:COND:CMD? reply of 0 that carries StoreParset.
-            object dest = FeedbackReferenz.StoreParset;
-
-            SingleCommandList.Add(ShowOn.Ranger, CmdSourceViewModel.DASHBOARD_VM, dest, Cmdl.GetCmd(eCMD.GET_SERIAL_COMMAND_STATUS));
+            SingleCommandList.Add(ShowOn.Ranger, CmdSourceViewModel.DASHBOARD_VM, FeedbackReferenz.StoreParset, Cmdl.GetCmd(eCMD.GET_SERIAL_COMMAND_STATUS));
             // Stores the parameter set named by ActParset, as read in the first step.
             SingleCommandList.Add(ShowOn.Ranger, CmdSourceViewModel.DASHBOARD_VM, null, Cmdl.SetCmdPar(eCMD.SET_STORE_DATA, ActParset.ToString(), ""));
 
