@@ -50,7 +50,7 @@ namespace TellaRio.ViewModels
         private Subscriber3 SingleCommandPublisher;
 
         private float _LaserCalFactor = 1;
-        private string TitleXAxis = "Pulse Energy (µJ)";
+        private string TitleYAxis = "Pulse Energy (µJ)";
         private TellaRio.Model.Common.StatisticDataModel statisticsData = new TellaRio.Model.Common.StatisticDataModel();
         private CommandQue SingleCommandList = new CommandQue();
         int decimals = 2;
@@ -466,8 +466,8 @@ namespace TellaRio.ViewModels
             _yAxisMax = (GetNewDebouncedY_AxisMax() * (1 + yAxisMargin)); // Sets lower and Upper margin
 
 
-            //// Add new Y-Axis
-            var yAxis = new LinearAxis
+            //// Add new X-Axis
+            var xAxis = new LinearAxis
             {
                 Position = AxisPosition.Bottom,
                 Minimum = (xAxisStart - xAxisLowerMargin),
@@ -476,16 +476,16 @@ namespace TellaRio.ViewModels
                 MinorStep = 1, // Unterteilungen
                 Title = "Pulses"
             };
-            PulseHistogramModel.Axes.Add(yAxis);
+            PulseHistogramModel.Axes.Add(xAxis);
 
-            var xAxis = new LinearAxis
+            var yAxis = new LinearAxis
             {
                 Position = AxisPosition.Left,
                 Minimum = 0,
                 Maximum = _yAxisMax,
-                Title = this.TitleXAxis
+                Title = this.TitleYAxis
             };
-            PulseHistogramModel.Axes.Add(xAxis);
+            PulseHistogramModel.Axes.Add(yAxis);
 
 
             PulseHistogramModel.InvalidatePlot(true);
@@ -497,7 +497,7 @@ namespace TellaRio.ViewModels
 
             // The new axis has no scale until it is drawn, so the room for the annotation text is
             // given in pixels; the axis shows values up to there.
-            xAxis.MaximumDataMargin = textHeightPx;
+            yAxis.MaximumDataMargin = textHeightPx;
         }
 
 
@@ -633,7 +633,7 @@ namespace TellaRio.ViewModels
             double length = this.PulseEnergies.Length + 1;
 
             var yPos = GetNewDebouncedPositionAverage() * xAxisUpperMargin;
-            var xFirst = GetNewDebouncedHeightFirstPulse() * xAxisUpperMargin;
+            var yFirst = GetNewDebouncedHeightFirstPulse() * xAxisUpperMargin;
 
             // Annotation für Mittelwert
             var meanAnnotation = new TextAnnotation
@@ -651,7 +651,7 @@ namespace TellaRio.ViewModels
             };
 
             //Pslacement of first energy annotation
-            DataPoint firstEnergyAnchor = xFirst > (_yAxisMax / 10) ? new DataPoint(1, xFirst) : new DataPoint(1, _yAxisMax / 10);
+            DataPoint firstEnergyAnchor = yFirst > (_yAxisMax / 10) ? new DataPoint(1, yFirst) : new DataPoint(1, _yAxisMax / 10);
             HorizontalAlignment placementHAlignment = length <= 4 ? HorizontalAlignment.Center : HorizontalAlignment.Left;
             VerticalAlignment placementVAlignment = VerticalAlignment.Middle;
             CultureInfo cu = CultureInfo.CurrentCulture;
@@ -711,8 +711,8 @@ namespace TellaRio.ViewModels
                     StatsData.FirstPulseRelFault = (float)Math.Round((StatsData.FirstPulse - StatsData.PulsesMean2cnd2end) / StatsData.PulsesMean2cnd2end * 100, decimals);
 
                     // Sigma (Standardabweichung) = √( ∑(xi - µ)² / N )
-                    float SigmaMore = (float)Math.Round(PulseEnergies.Skip(1).Average(v => Math.Pow(v - StatsData.PulsesMean2cnd2end, 2)), decimals);
-                    StatsData.Sigma = (float)Math.Round(Math.Sqrt(SigmaMore), decimals);
+                    float variance = (float)Math.Round(PulseEnergies.Skip(1).Average(v => Math.Pow(v - StatsData.PulsesMean2cnd2end, 2)), decimals);
+                    StatsData.Sigma = (float)Math.Round(Math.Sqrt(variance), decimals);
                     // Relative standard deviation in percent. For example, sigma 2 at mean 100
                     // gives 2 %.
                     StatsData.RSD = (float)Math.Round(StatsData.Sigma / StatsData.PulsesMean2cnd2end * 100, decimals);
@@ -733,12 +733,12 @@ namespace TellaRio.ViewModels
 
             if (_isCounts)
             {
-                this.TitleXAxis = "Pulse Energy (cnts)";
+                this.TitleYAxis = "Pulse Energy (cnts)";
                 this.Unit = "cnts";
             }
             else
             {
-                this.TitleXAxis = "Pulse Energy (µJ)";
+                this.TitleYAxis = "Pulse Energy (µJ)";
                 this.Unit = "µJ";
             }
             // Running means in the old unit would mix with values in the new one, so the averages
