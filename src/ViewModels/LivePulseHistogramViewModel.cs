@@ -273,7 +273,7 @@ namespace TellaRio.ViewModels
         /// <summary>
         /// Keeps at most 50 points by dropping the oldest.
         /// </summary>
-        static Series AddRandomPointToLineSeries(LineSeries series, double x, double y)
+        static Series AddPointToLineSeries(LineSeries series, double x, double y)
         {
             // Add new data point
             series.Points.Add(new DataPoint(x, y));
@@ -377,8 +377,8 @@ namespace TellaRio.ViewModels
             PulseHistrogramModel.Series.Clear();
             PulseHistrogramModel.Axes.Clear();
 
-            var min = (float)_rawDataBins.Keys.Min();
-            var max = (float)_rawDataBins.Keys.Max();
+            var min = _rawDataBins.Keys.Min();
+            var max = _rawDataBins.Keys.Max();
             float range = max - min;
 
             int binCount = Math.Max(1, BinCount);
@@ -630,7 +630,7 @@ namespace TellaRio.ViewModels
         {
             // The queue holds only this one command; it is cleared after publishing so the next
             // tick does not send it twice.
-            SingleCommandList.Add(0, CmdSourceViewModel.PULSE_HISTOGRAM_VM, null, Cmdl.GetCmd(eCMD.GET_PE_HISTORY));
+            SingleCommandList.Add(ShowOn.ALL_PAGES, CmdSourceViewModel.PULSE_HISTOGRAM_VM, null, Cmdl.GetCmd(eCMD.GET_PE_HISTORY));
             SingleCommandPublisher.PublishCommandQue(SingleCommandList, Topic.SINGLE_COMMAND_QUE);
             SingleCommandList.ClearAll();
         }
@@ -661,7 +661,7 @@ namespace TellaRio.ViewModels
         {
             // The calibration factor is requested once at construction; until its response
             // arrives, LaserCalFactor stays 1.
-            SingleCommandList.Add(0, CmdSourceViewModel.PULSE_HISTOGRAM_VM, null, Cmdl.GetCmd(eCMD.GET_PECALIBRATIONFACTOR));
+            SingleCommandList.Add(ShowOn.ALL_PAGES, CmdSourceViewModel.PULSE_HISTOGRAM_VM, null, Cmdl.GetCmd(eCMD.GET_PECALIBRATIONFACTOR));
             SingleCommandPublisher.PublishCommandQue(SingleCommandList, Topic.SINGLE_COMMAND_QUE);
             SingleCommandList.ClearAll();
         }
@@ -731,8 +731,8 @@ namespace TellaRio.ViewModels
             if (e.RequestCMD == "PENER:CALF?")
             {
                 // A response that does not parse leaves the factor as it was.
-                if (float.TryParse(CutUnit(e.ResponseCMD), NumberStyles.Float, CultureInfo.InvariantCulture, out var b))
-                    LaserCalFactor = b;
+                if (float.TryParse(CutUnit(e.ResponseCMD), NumberStyles.Float, CultureInfo.InvariantCulture, out var factor))
+                    LaserCalFactor = factor;
                 return;
             }
             
@@ -764,11 +764,9 @@ namespace TellaRio.ViewModels
         }
         private void Export()
         {
-            var now = System.DateTime.Now;
-
             var req = new ExportRequest
             {
-                Timestamp = now,
+                Timestamp = System.DateTime.Now,
                 Unit = Unit,
                 BinCount = BinCount,
                 LaserCalFactor = LaserCalFactor,
