@@ -1974,14 +1974,14 @@ namespace TellaRio.ViewModels
         /// </summary>
         private void SetTriggerModeOrOptionOnOFF_withValue(ObservableCollection<TriggerOption> TriggerModeOrOptionType, string setValue, string TriggerModeOrOptionDesciption)
         {
-            if (float.TryParse(setValue, out float triggerMode))
+            if (float.TryParse(setValue, out float replyValue))
             {
-                if (triggerMode > 0)
+                if (replyValue > 0)
                 {
                     UpdateCollectionActualValue(TriggerModeOrOptionType, TriggerModeOrOptionDesciption, true);
                     SetExpander(TriggerModeOrOptionDesciption, true);
                 }
-                else if (triggerMode == 0)
+                else if (replyValue == 0)
                 {
                     UpdateCollectionActualValue(TriggerModeOrOptionType, TriggerModeOrOptionDesciption, false);
                     SetExpander(TriggerModeOrOptionDesciption, false);
