@@ -314,7 +314,6 @@ namespace TellaRio.ViewModels
             float n;
             float.TryParse(match.Groups[1].Value, NumberStyles.Float, new CultureInfo("en-US"), out n);
 
-            string letters = match.Groups[2].Value;
             return n;
         }
 
@@ -406,7 +405,7 @@ namespace TellaRio.ViewModels
                     // Stored rounded to two decimals, so 4.567 becomes 4.57. The check above
                     // compares the unrounded value, so assigning 4.571 while 4.57 is stored still
                     // raises a change.
-                    currentCMDSetpoint_Buffer = (float)Math.Round((double)value, 2);
+                    currentCMDSetpoint_Buffer = (float)Math.Round(value, 2);
                     // Notify UI that it should display the new value
                     RaisePropertyChanged(nameof(CurrentCMDSetpoint_Buffer));
                 }
@@ -1096,9 +1095,9 @@ namespace TellaRio.ViewModels
             SelectedItems = new ObservableCollection<TriggerOption>();
 
             // Defaults that apply until the QSW:PRF:MAX? and DIOD1:MAXC? replies arrive.
-            PRF_SetPoint_Value = 40000;
-            PRF_Max_Value = 100000;
-            DiodeCurrentSetMax_Value = 6;
+            PRF_SetPoint_Value = Mastermind_DefaultValues.PRF_Setpoint;
+            PRF_Max_Value = Mastermind_DefaultValues.PRF_MaxValue;
+            DiodeCurrentSetMax_Value = Mastermind_DefaultValues.DiodeMaxCurrent;
             DashboardCommandQue = new CommandQue();
 
             SingleCommandList = new CommandQue();
@@ -1975,14 +1974,14 @@ namespace TellaRio.ViewModels
         /// </summary>
         private void SetTriggerModeOrOptionOnOFF_withValue(ObservableCollection<TriggerOption> TriggerModeOrOptionType, string setValue, string TriggerModeOrOptionDesciption)
         {
-            if (float.TryParse(setValue, out float triggerMode))
+            if (float.TryParse(setValue, out float replyValue))
             {
-                if (triggerMode > 0)
+                if (replyValue > 0)
                 {
                     UpdateCollectionActualValue(TriggerModeOrOptionType, TriggerModeOrOptionDesciption, true);
                     SetExpander(TriggerModeOrOptionDesciption, true);
                 }
-                else if (triggerMode == 0)
+                else if (replyValue == 0)
                 {
                     UpdateCollectionActualValue(TriggerModeOrOptionType, TriggerModeOrOptionDesciption, false);
                     SetExpander(TriggerModeOrOptionDesciption, false);
@@ -2128,7 +2127,7 @@ namespace TellaRio.ViewModels
                         ApplyFilters();
                         // Integer percentage of the maximum, e.g. 40000 / (100000 / 100) = 40. A
                         // PRF_Max_Value below 100 makes the divisor 0 and throws.
-                        ActualPRFSetpoint_percentage = (uint)(uint_actualprf / (PRF_Max_Value / 100));
+                        ActualPRFSetpoint_percentage = uint_actualprf / (PRF_Max_Value / 100);
                     });
                     break;
                 case "READ:EPULSE:PTIME:MAX?":
@@ -2397,11 +2396,11 @@ namespace TellaRio.ViewModels
                     });
                     break;
                 case "HEAD:FANCONT:PVOLT?":
-                    float fanSpeedPercentage = 0f;
-                    float.TryParse(CutUnit(e.ResponseCMD), out fanSpeedPercentage);
+                    float fanVoltage = 0f;
+                    float.TryParse(CutUnit(e.ResponseCMD), out fanVoltage);
                     DispatcherHelper.ExecuteOnUIThread(() =>
                     {
-                        laserParameterService.UpdateCollectionActualValue(FanParameterItems, "Fan voltage", fanSpeedPercentage);
+                        laserParameterService.UpdateCollectionActualValue(FanParameterItems, "Fan voltage", fanVoltage);
                     });
                     break;
                 case "HEAD:FANCONT:TEMP?":

@@ -85,7 +85,7 @@ namespace TellaRio.ViewModels
 
         //Diode Current Mode GroupBox variables
 
-        private float regulatorCMDSetpoint_Buffer = 125;
+        private float regulatorCMDSetpoint_Buffer = Ranger_DefaultValues.PowerRegulatorSetpoint;
         /// <summary>
         /// Stays 1 until a CONFIG:PARSET:ACT? reply overwrites it. SET_STORE_DATA sends this
         /// number.
@@ -703,7 +703,6 @@ namespace TellaRio.ViewModels
             // matches "1.2".
             float.TryParse(matches.Groups[1].Value, NumberStyles.Float,
                 new CultureInfo("en-US"), out number);
-            var stringInUnit = matches.Groups[2].Value;
             return number;
         }
 
@@ -873,9 +872,7 @@ namespace TellaRio.ViewModels
         {
             // The status query carries this tag. UpdateDashboardCMD shows "Ok" only for a
             // STAT:COND:CMD? reply of 0 that carries StoreParset.
-            object dest = FeedbackReferenz.StoreParset;
-
-            SingleCommandList.Add(ShowOn.Ranger, CmdSourceViewModel.DASHBOARD_VM, dest, Cmdl.GetCmd(eCMD.GET_SERIAL_COMMAND_STATUS));
+            SingleCommandList.Add(ShowOn.Ranger, CmdSourceViewModel.DASHBOARD_VM, FeedbackReferenz.StoreParset, Cmdl.GetCmd(eCMD.GET_SERIAL_COMMAND_STATUS));
             // Stores the parameter set named by ActParset, as read in the first step.
             SingleCommandList.Add(ShowOn.Ranger, CmdSourceViewModel.DASHBOARD_VM, null, Cmdl.SetCmdPar(eCMD.SET_STORE_DATA, ActParset.ToString(), ""));
 
@@ -1052,14 +1049,14 @@ namespace TellaRio.ViewModels
             CurrentSetInputCaptureTimer.setElapsedEvent(SendCompletedInputCurrentSetPoint);
 
             //==================  Default values for the power setpoint
-            PowerRegulatorSetPoint_Value = 125;
+            PowerRegulatorSetPoint_Value = Ranger_DefaultValues.PowerRegulatorSetpoint;
 
             // Defaults that apply until device replies arrive. Both minimums stay 0 until their
             // replies overwrite them.
-            PowerRegulatorSetMax_Value = 200;
+            PowerRegulatorSetMax_Value = Ranger_DefaultValues.PowerRegulatorMaxValue;
 
             //================== Default Max value for Current Setpoint
-            DiodeCurrentSetMax_Value = 6;
+            DiodeCurrentSetMax_Value = Ranger_DefaultValues.DiodeMaxCurrent;
 
             DashboardCommandQue = new CommandQue();
 
