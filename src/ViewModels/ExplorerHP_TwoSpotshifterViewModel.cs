@@ -623,13 +623,13 @@ namespace TellaRio.ViewModels
         {
             try
             {
-                uint hexResult = Convert.ToUInt32(response);
+                uint eventCondition = Convert.ToUInt32(response);
 
                 // Bit 15 of the event condition reply marks a running shift procedure. The reply
                 // is parsed as decimal, so "32768" and "32769" give true and "1" gives false. Null
                 // converts to 0 and gives false. Text that does not parse or overflows throws, the
                 // exception is swallowed, and the previous value is kept.
-                if ((hexResult & 0x8000) == 0x8000)
+                if ((eventCondition & 0x8000) == 0x8000)
                 {
                     ShiftProcedureActive = true;
                 }

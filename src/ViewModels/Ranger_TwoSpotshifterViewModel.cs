@@ -753,9 +753,9 @@ namespace TellaRio.ViewModels
                 // A null response converts to 0, so the flag is cleared. Non-numeric or
                 // out-of-range text throws, is caught below, and leaves the flag unchanged.
                 UInt32 responseAsNumber = Convert.ToUInt32(response);
-                UInt32 canary = 16384;
+                UInt32 shiftingBit = 16384;
                 // Tests bit 14 (16384), e.g. 16385 & 16384 = 16384 gives true.
-                this.ShiftProcedureActive = ((responseAsNumber & canary) == canary);  // Crystal plate shifting
+                this.ShiftProcedureActive = ((responseAsNumber & shiftingBit) == shiftingBit);  // Crystal plate shifting
             }
             catch
             {
