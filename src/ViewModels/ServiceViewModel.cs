@@ -928,7 +928,7 @@ namespace TellaRio.ViewModels
 
             // Shared by all the status cases. uint.TryParse sets it to 0 when the reply does not
             // parse, so a reply that cannot be parsed shows the regulator as off.
-            uint obj;
+            uint regulatorState;
             switch (e.RequestCMD)
             {
                 case "USER?":
@@ -971,8 +971,8 @@ namespace TellaRio.ViewModels
                 // "2" give true, while "0", "" and "abc" give false. The block flag is cleared
                 // whether or not the reply parsed.
                 case "HEAD:TEC:THG?":
-                    uint.TryParse(e.ResponseCMD, out obj);
-                    THG_TEC_RegulatorEnable = Convert.ToBoolean(obj);
+                    uint.TryParse(e.ResponseCMD, out regulatorState);
+                    THG_TEC_RegulatorEnable = Convert.ToBoolean(regulatorState);
                     CommandSendBlocked_THG_TEC = false;
                     break;
                 case "CONT:SHG:TEMP?":
@@ -982,8 +982,8 @@ namespace TellaRio.ViewModels
                     SHG_TEMP = e.ResponseCMD;
                     break;
                 case "HEAD:TEC:SHG?":
-                    uint.TryParse(e.ResponseCMD, out obj);
-                    SHG_TEC_RegulatorEnable = Convert.ToBoolean(obj);
+                    uint.TryParse(e.ResponseCMD, out regulatorState);
+                    SHG_TEC_RegulatorEnable = Convert.ToBoolean(regulatorState);
                     CommandSendBlocked_SHG_TEC = false;
                     break;
                 case "DIOD1:TEMP?":
@@ -993,8 +993,8 @@ namespace TellaRio.ViewModels
                     Diode_TEMP = e.ResponseCMD;
                     break;
                 case "HEAD:TEC:DIOD1?":
-                    uint.TryParse(e.ResponseCMD, out obj);
-                    Diode_TEC_RegulatorEnable = Convert.ToBoolean(obj);
+                    uint.TryParse(e.ResponseCMD, out regulatorState);
+                    Diode_TEC_RegulatorEnable = Convert.ToBoolean(regulatorState);
                     CommandSendBlocked_Diode_TEC = false;
                     break;
                 case "HEAD:FANCONT:TEMP?":
@@ -1006,8 +1006,8 @@ namespace TellaRio.ViewModels
                 // The fan mode reply drives the same kind of flag as the TEC cases: nonzero means
                 // on, and the reply always releases CommandSendBlocked_HOUSING_REG.
                 case "MODE:HEAD:FANCONT?":
-                    uint.TryParse(e.ResponseCMD, out obj);
-                    Housing_Fan_RegulatorEnable = Convert.ToBoolean(obj);
+                    uint.TryParse(e.ResponseCMD, out regulatorState);
+                    Housing_Fan_RegulatorEnable = Convert.ToBoolean(regulatorState);
                     CommandSendBlocked_HOUSING_REG = false;
                     break;
             }
