@@ -124,17 +124,17 @@ namespace TellaRio
 
             // The selected row decides which mode is switched off. Descriptions other than the
             // three below do nothing.
-            string iRangerFunction = ((TellaRio.ViewModels.SystemStatus.CompoundStatusInfo)EventDataGrid.SelectedItem).CompoundStatusDiscription;
+            string selectedFunction = ((TellaRio.ViewModels.SystemStatus.CompoundStatusInfo)EventDataGrid.SelectedItem).CompoundStatusDiscription;
 
-            if (iRangerFunction == "Analog Mode")
+            if (selectedFunction == "Analog Mode")
             {
                 viewmodel.SwitchOffAnalogModeCommand.Execute(null);
             }
-            else if (iRangerFunction == "Standby")
+            else if (selectedFunction == "Standby")
             {
                 viewmodel.SwitchOffStandbyCommand.Execute(null);
             }
-            else if (iRangerFunction == "Sleep Mode")
+            else if (selectedFunction == "Sleep Mode")
             {
                 viewmodel.SwitchOffSleepModeCommand.Execute(null);
             }
@@ -222,7 +222,7 @@ namespace TellaRio
             this.UpdateLayout();
         }
 
-        private void SetWindowToMaximized(MainWindowViewModel viewmodel, System.Windows.Forms.Screen locatedTargetScreen, System.Windows.Forms.Screen primarySceen)
+        private void SetWindowToMaximized(MainWindowViewModel viewmodel, System.Windows.Forms.Screen locatedTargetScreen, System.Windows.Forms.Screen targetScreen)
         {
             leftBackUp = Left / _currentDpiScaleX;
             topBackUp = Top / _currentDpiScaleY;
@@ -251,7 +251,7 @@ namespace TellaRio
 
             var handle = new WindowInteropHelper(this).Handle; //get the handle of the window
             var targetScreen = System.Windows.Forms.Screen.FromHandle(handle); // get the screen that the window is on
-            var primarySceen = System.Linq.Enumerable.FirstOrDefault(System.Windows.Forms.Screen.AllScreens, screen => screen.DeviceName == targetScreen.DeviceName); // find the same screen in the list of all screens
+            var locatedTargetScreen = System.Linq.Enumerable.FirstOrDefault(System.Windows.Forms.Screen.AllScreens, screen => screen.DeviceName == targetScreen.DeviceName); // find the same screen in the list of all screens
 
             // switch window state base on current state
             if (AppWindowState == ApplicationWindowState.MAXIMIZED_W_WINDOWS_TASKBAR)
@@ -260,7 +260,7 @@ namespace TellaRio
             }
             else
             {
-                SetWindowToMaximized(viewmodel, primarySceen, targetScreen);
+                SetWindowToMaximized(viewmodel, locatedTargetScreen, targetScreen);
             }
         }
 
@@ -339,7 +339,7 @@ namespace TellaRio
                 
                 if (d.ShowDialog() == true)
                 {
-                    var SkpService = (KeyDialogViewmodel)d.DataContext;
+                    var dialogViewModel = (KeyDialogViewmodel)d.DataContext;
                 }
             };
         }
