@@ -279,8 +279,7 @@ namespace TellaRio
             // working area and the taskbar stays visible.
             if (this.WindowState == WindowState.Maximized)
             {
-                RoutedEventArgs eventargs = new RoutedEventArgs();
-                SwitchWindowState_Button_Click(sender,eventargs);
+                SwitchWindowState_Button_Click(sender, new RoutedEventArgs());
             }
         }
 
@@ -304,7 +303,7 @@ namespace TellaRio
 
         private void GetIntitialDpi()
         {
-            WindowDpiHelper.GetInitialDpi((Window)this,
+            WindowDpiHelper.GetInitialDpi(this,
                 (dpiX, dpiY) =>
                 {
                     _currentDpiScaleX = dpiX;
