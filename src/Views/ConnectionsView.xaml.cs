@@ -131,8 +131,7 @@ namespace TellaRio.Views
                         if (double.TryParse(dud.Text, out double textValue))
                         {
                             // Clamp to the range, then offset the value slightly before committing
-                            double correctedValue = Math.Min(Math.Max(textValue, dud.Minimum ?? double.MinValue), dud.Maximum ?? double.MaxValue) + 0.0000001;
-                            dud.Value = correctedValue;
+                            dud.Value = Math.Min(Math.Max(textValue, dud.Minimum ?? double.MinValue), dud.Maximum ?? double.MaxValue) + 0.0000001;
                         }
                     }
 

@@ -85,8 +85,7 @@ namespace TellaRio.Views
         /// </summary>
         private void FPSBurstWindow_Closing(object sender, System.ComponentModel.CancelEventArgs e)
         {
-            var vm = this.DataContext as IDisposable;
-            vm?.Dispose();
+            (this.DataContext as IDisposable)?.Dispose();
         }
 
         /// <summary>

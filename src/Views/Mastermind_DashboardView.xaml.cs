@@ -384,9 +384,7 @@ namespace TellaRio.Views
                     //normal workable DoubleUpDowns
                     if (doubleUpDown.Value.HasValue)
                     {
-                        double committedValue = doubleUpDown.Value.Value;
-
-                        ProcessCommittedValue(doubleUpDown, configItem, committedValue);
+                        ProcessCommittedValue(doubleUpDown, configItem, doubleUpDown.Value.Value);
 
                     }
 
