@@ -166,18 +166,18 @@ namespace TellaRio.Views
             {
                 // The cast requires the grid's items to be SendedCommand; any other row type
                 // throws here.
-                var test = (SendedCommand)value;
+                var selectedCommand = (SendedCommand)value;
                 // Copying happens only when the text differs, so repeated clicks on the same row
                 // leave the input and its caret as they are.
-                if (this.TerminalComboBox.Text != test.SCommand.ToString())
+                if (this.TerminalComboBox.Text != selectedCommand.SCommand.ToString())
                 {
-                    this.TerminalComboBox.SelectedItem = test.SCommand.ToString();
+                    this.TerminalComboBox.SelectedItem = selectedCommand.SCommand.ToString();
                     // The copied command is not user input, so its TextChanged is not passed on.
                     _suppressTextChanged = true;
-                    this.TerminalAutoCompleteTextBox.Text = test.SCommand.ToString();
-                    this.TerminalAutoCompleteTextBox.SelectionStart = test.SCommand.Length;
+                    this.TerminalAutoCompleteTextBox.Text = selectedCommand.SCommand.ToString();
+                    this.TerminalAutoCompleteTextBox.SelectionStart = selectedCommand.SCommand.Length;
                     _suppressTextChanged = false;
-                    terminalViewModel.SuggestedText = test.SCommand.ToString();
+                    terminalViewModel.SuggestedText = selectedCommand.SCommand.ToString();
                 }
             }
         }
