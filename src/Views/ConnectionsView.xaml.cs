@@ -343,7 +343,7 @@ namespace TellaRio.Views
         private void SerialConnectionCard_SizeChanged(object sender, System.Windows.SizeChangedEventArgs e)
         {
             // Only check if DataContext is already set
-            if (DataContext is ConnectionsViewModel viewModel2)
+            if (DataContext is ConnectionsViewModel viewModel)
             {
                 // The whole control's width is used, not the size of the card that raised the
                 // event.
