@@ -63,35 +63,35 @@ namespace TellaRio.Views
             {
                 if (_doubleInputEl.Value.HasValue)
                 {
-                    var _linkedRangerParameter = _doubleInputEl.Tag as ConfigLaserParameterDataItem;
-                    if (_linkedRangerParameter != null)
+                    var _linkedParameter = _doubleInputEl.Tag as ConfigLaserParameterDataItem;
+                    if (_linkedParameter != null)
                     {
-                        if (_linkedRangerParameter != null && _linkedRangerParameter.noDoubleUpDown && _linkedRangerParameter.isOneButtonAction)
+                        if (_linkedParameter != null && _linkedParameter.noDoubleUpDown && _linkedParameter.isOneButtonAction)
                         {
                             // One-button parameters without an up-down input stop listening after
                             // their first value change.
                             _doubleInputEl.ValueChanged -= DoubleUpDown_ValueChanged;
                         }
-                        var _itemVM = DataContext as UserServiceViewModel;
-                        if (_itemVM != null)
+                        var _viewModel = DataContext as UserServiceViewModel;
+                        if (_viewModel != null)
                         {
                             //set value if changed Laserparameter Item and parameter is not bolt like kind
-                            if (_linkedRangerParameter.ActualValue != _doubleInputEl.Value.Value)
+                            if (_linkedParameter.ActualValue != _doubleInputEl.Value.Value)
                             {
-                                if (_linkedRangerParameter.noDoubleUpDown == false && _linkedRangerParameter.isOneButtonAction == false)
+                                if (_linkedParameter.noDoubleUpDown == false && _linkedParameter.isOneButtonAction == false)
                                 {
                                     // The external measurement entry goes straight to the view
                                     // model instead of the buffered command path, and shows a note
                                     // while the value is below 0.01.
-                                    if (_linkedRangerParameter.Name == "External Measurement")
+                                    if (_linkedParameter.Name == "External Measurement")
                                     {
                                         EnterExternalMeasurementValueNote.Visibility = _doubleInputEl.Value.Value < 0.01f ? Visibility.Visible : Visibility.Collapsed;
-                                        _itemVM.OnValueChanged(_linkedRangerParameter, _doubleInputEl.Value.Value);
+                                        _viewModel.OnValueChanged(_linkedParameter, _doubleInputEl.Value.Value);
                                         // Black marks the value as applied; key presses other than
                                         // Enter turn it gray.
                                         _doubleInputEl.Foreground = System.Windows.Media.Brushes.Black;
                                     }
-                                    else  _itemVM.BufferedCommandHelper.OnValueChanged(_linkedRangerParameter, _doubleInputEl.Value.Value, CmdSourceViewModel.USER_SERVICE_VM);
+                                    else  _viewModel.BufferedCommandHelper.OnValueChanged(_linkedParameter, _doubleInputEl.Value.Value, CmdSourceViewModel.USER_SERVICE_VM);
                                 }
                             }
                         }
@@ -132,11 +132,11 @@ namespace TellaRio.Views
                     if (e.Key == System.Windows.Input.Key.Return)
                     {
                         // The deferred clamp has not run yet, so the typed value is clamped here.
-                        if (Double.TryParse(_upDownControl.Text, out var iNum))
+                        if (Double.TryParse(_upDownControl.Text, out var typedValue))
                         {
                             // The tiny offset makes the value differ from the current one so
                             // ValueChanged fires even when the same number is confirmed again.
-                            _upDownControl.Value = Math.Min(Math.Max(iNum, _upDownControl.Minimum ?? double.MinValue), _upDownControl.Maximum ?? double.MaxValue) + 0.0000001;
+                            _upDownControl.Value = Math.Min(Math.Max(typedValue, _upDownControl.Minimum ?? double.MinValue), _upDownControl.Maximum ?? double.MaxValue) + 0.0000001;
                         }
                     }
                     else
