@@ -131,8 +131,7 @@ namespace TellaRio.Views
                         if (double.TryParse(dud.Text, out double textValue))
                         {
                             // Clamp to the range, then offset the value slightly before committing
-                            double correctedValue = Math.Min(Math.Max(textValue, dud.Minimum ?? double.MinValue), dud.Maximum ?? double.MaxValue) + 0.0000001;
-                            dud.Value = correctedValue;
+                            dud.Value = Math.Min(Math.Max(textValue, dud.Minimum ?? double.MinValue), dud.Maximum ?? double.MaxValue) + 0.0000001;
                         }
                     }
 
@@ -344,7 +343,7 @@ namespace TellaRio.Views
         private void SerialConnectionCard_SizeChanged(object sender, System.Windows.SizeChangedEventArgs e)
         {
             // Only check if DataContext is already set
-            if (DataContext is ConnectionsViewModel viewModel2)
+            if (DataContext is ConnectionsViewModel viewModel)
             {
                 // The whole control's width is used, not the size of the card that raised the
                 // event.
