@@ -290,9 +290,8 @@ namespace TellaRio.Converter
     {
         public object Convert(object[] values, Type targetType, object parameter, CultureInfo culture)
         {
-            // Only XP and EXP set this to true. Despite its name, it means "show" for those
-            // models.
-            bool hideContentOfLaserModels = false;
+            // Only XP and EXP set this to true, which shows the content for those models.
+            bool showContentOfLaserModels = false;
             bool itemIsVisible = false;
             
             try
@@ -301,26 +300,26 @@ namespace TellaRio.Converter
                     return Visibility.Collapsed;
 
                 // Value 1: Model of the laser
-                object countryString = values[0];
+                object laserModel = values[0];
                 // A value that is not an eLaserClass leaves the flag false, so the result is
                 // Collapsed.
-                if (countryString is ViewModels.eLaserClass)
+                if (laserModel is ViewModels.eLaserClass)
                 {
-                    var laserBase = (ViewModels.eLaserClass)countryString;
+                    var laserBase = (ViewModels.eLaserClass)laserModel;
 
                     switch (laserBase)
                     {
                         case ViewModels.eLaserClass.RANGER:
-                            hideContentOfLaserModels = false;
+                            showContentOfLaserModels = false;
                             break;
 
                         case ViewModels.eLaserClass.XP:
                         case ViewModels.eLaserClass.EXP:
-                            hideContentOfLaserModels = true;
+                            showContentOfLaserModels = true;
                             break;
 
                         default:
-                            hideContentOfLaserModels = false;
+                            showContentOfLaserModels = false;
                             break;
                     }
                 }
@@ -330,7 +329,7 @@ namespace TellaRio.Converter
 
                 // Content appears only when the model is XP or EXP and the widget's own visibility
                 // is Visible. Hidden counts the same as Collapsed.
-                return hideContentOfLaserModels && itemIsVisible
+                return showContentOfLaserModels && itemIsVisible
                     ? Visibility.Visible
                     : Visibility.Collapsed;
             }
@@ -363,33 +362,33 @@ namespace TellaRio.Converter
         /// </summary>
         public object Convert(object[] values, Type targetType, object parameter, CultureInfo culture)
         {
-            bool hideContentOfLaserModels ;
+            bool showContentOfLaserModels ;
             bool itemIsVisible;
 
             try
             {
-                hideContentOfLaserModels = false;
+                showContentOfLaserModels = false;
                 itemIsVisible = false;
 
                 // Value 1: Model of the laser
-                object countryString = values[0];
-                if (countryString is ViewModels.eLaserClass)
+                object laserModel = values[0];
+                if (laserModel is ViewModels.eLaserClass)
                 {
-                    var laserBase = (ViewModels.eLaserClass)countryString;
+                    var laserBase = (ViewModels.eLaserClass)laserModel;
 
                     switch (laserBase)
                     {
                         case ViewModels.eLaserClass.RANGER:
-                            hideContentOfLaserModels = true;
+                            showContentOfLaserModels = true;
                             break;
 
                         case ViewModels.eLaserClass.XP:
                         case ViewModels.eLaserClass.EXP:
-                            hideContentOfLaserModels = false;
+                            showContentOfLaserModels = false;
                             break;
 
                         default:
-                            hideContentOfLaserModels = false;
+                            showContentOfLaserModels = false;
                             break;
                     }
                 }
@@ -397,7 +396,7 @@ namespace TellaRio.Converter
                 // Value 2: Visibility of widget in ExplorerView.xaml (depending on content of Combo box)
                 itemIsVisible = (Visibility)values[1] == Visibility.Visible;
 
-                return hideContentOfLaserModels && itemIsVisible
+                return showContentOfLaserModels && itemIsVisible
                     ? Visibility.Visible
                     : Visibility.Collapsed;
             }
