@@ -16,11 +16,11 @@ namespace TellaRio.Helper
                 throw new ArgumentNullException(nameof(axis));
 
             // Horizontal axes are measured along screen X, and all other axes along screen Y.
-            bool same = axis.Position == AxisPosition.Bottom || axis.Position == AxisPosition.Top;
+            bool isHorizontal = axis.Position == AxisPosition.Bottom || axis.Position == AxisPosition.Top;
 
             double transformedPos = aroundDataValue.HasValue
                 ? axis.Transform(aroundDataValue.Value)
-                : (same
+                : (isHorizontal
                     ? 0.5 * (axis.ScreenMin.X + axis.ScreenMax.X)
                     : 0.5 * (axis.ScreenMin.Y + axis.ScreenMax.Y));
 

@@ -25,7 +25,7 @@ namespace TellaRio.Helper
                     return;
                 }
 
-                var mousePosition = e.GetPosition((IInputElement)dataGrid);
+                var mousePosition = e.GetPosition(dataGrid);
                 var testResult = VisualTreeHelper.HitTest(dataGrid, mousePosition);
                 if (testResult == null)
                 {
@@ -66,15 +66,15 @@ namespace TellaRio.Helper
         /// </summary>
         public static void DeactivateAllDatagridCellsByLeave(object sender)
         {
-            var eles = sender as System.Windows.Controls.Grid;
+            var grid = sender as System.Windows.Controls.Grid;
 
-            if (eles != null)
+            if (grid != null)
             {
-                if (eles.IsMouseOver)
+                if (grid.IsMouseOver)
                 {
                     return;
                 }
-                var dataGrids = VisualTreeHelperExtensions.FindChildren<DataGrid>(eles);
+                var dataGrids = VisualTreeHelperExtensions.FindChildren<DataGrid>(grid);
                 foreach (var dataGrid in dataGrids)
                 {
                     // Commits the cell first and then the row, so the row commit sees the cell's
