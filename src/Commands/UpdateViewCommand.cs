@@ -162,7 +162,7 @@ namespace TellaRio.Commands
             else
             {
                 viewModel.SelectedViewModel = this._connectionsViewModel;
-                if((TellaRio.ViewModels.eLaserClass)SystemStatus!.laserClass != TellaRio.ViewModels.eLaserClass.UNKNOW)
+                if(SystemStatus!.laserClass != TellaRio.ViewModels.eLaserClass.UNKNOW)
                     _connectionsViewModel.PublishCommandQueues();
             }
 

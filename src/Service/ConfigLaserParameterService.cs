@@ -298,15 +298,15 @@ namespace TellaRio.Service
         {
             PolarityConfigurationParameterItems = new ObservableCollection<ConfigLaserParameterDataItem>
             {
-                new ConfigLaserParameterDataItem{Name=POLARITYINDEXSYNC.ToString(), Description="Sync out", isOnOFF=false, isOneButtonAction=true, noDoubleUpDown=true, ActualValueTypeAndDecimalPlaces=new System.Tuple<string, int>("active", 0), ActualValue=(float)POLCONFIG_SYNC},
-                new ConfigLaserParameterDataItem{Name=POLARITYINDEXMONITOR.ToString(), Description="Pulse monitor", isOnOFF=false, isOneButtonAction=true, noDoubleUpDown=true, ActualValueTypeAndDecimalPlaces=new System.Tuple<string, int>("active", 0), ActualValue=(float)POLCONFIG_MONITOR},
+                new ConfigLaserParameterDataItem{Name=POLARITYINDEXSYNC.ToString(), Description="Sync out", isOnOFF=false, isOneButtonAction=true, noDoubleUpDown=true, ActualValueTypeAndDecimalPlaces=new System.Tuple<string, int>("active", 0), ActualValue=POLCONFIG_SYNC},
+                new ConfigLaserParameterDataItem{Name=POLARITYINDEXMONITOR.ToString(), Description="Pulse monitor", isOnOFF=false, isOneButtonAction=true, noDoubleUpDown=true, ActualValueTypeAndDecimalPlaces=new System.Tuple<string, int>("active", 0), ActualValue=POLCONFIG_MONITOR},
                 new ConfigLaserParameterDataItem{Name=POLARITYINDEXTRIG.ToString(), Description="External trigger", isOnOFF=false, isOneButtonAction=true, noDoubleUpDown=true, ActualValueTypeAndDecimalPlaces=new System.Tuple<string, int>("active", 0)},
                 new ConfigLaserParameterDataItem{Name=POLARITYINDEXGATE.ToString(), Description="External gate", isOnOFF=false, isOneButtonAction=true, noDoubleUpDown=true, ActualValueTypeAndDecimalPlaces=new System.Tuple<string, int>("active", 0)},
                 new ConfigLaserParameterDataItem{Name=POLARITYINDEXEXTCW.ToString(), Description="External CW", isOnOFF=false, isOneButtonAction=true, noDoubleUpDown=true, ActualValueTypeAndDecimalPlaces=new System.Tuple<string, int>("active", 0)},
                 new ConfigLaserParameterDataItem{Name=POLARITYINDEXEXTSTANDBY.ToString(), Description="External standby", isOnOFF=false, isOneButtonAction=true, noDoubleUpDown=true, ActualValueTypeAndDecimalPlaces=new System.Tuple<string, int>("active", 0)},
                 new ConfigLaserParameterDataItem{Name=POLARITYINDEXEXTPUMP.ToString(), Description="External diode On", isOnOFF=false, isOneButtonAction=true, noDoubleUpDown=true, ActualValueTypeAndDecimalPlaces=new System.Tuple<string, int>("active", 0)},
                 new ConfigLaserParameterDataItem{Name=POLARITYINDEXPUMPSWITCH.ToString(), Description="External diode current source", isOnOFF=false, isOneButtonAction=true, noDoubleUpDown=true, ActualValueTypeAndDecimalPlaces=new System.Tuple<string, int>("active", 0)},
-                new ConfigLaserParameterDataItem{Name=POLARITYINDEXREADY.ToString(), Description="Ready", isOnOFF=false, isOneButtonAction=true, noDoubleUpDown=true, ActualValueTypeAndDecimalPlaces=new System.Tuple<string, int>("active", 0), ActualValue=(float)POLCONFIG_READY},
+                new ConfigLaserParameterDataItem{Name=POLARITYINDEXREADY.ToString(), Description="Ready", isOnOFF=false, isOneButtonAction=true, noDoubleUpDown=true, ActualValueTypeAndDecimalPlaces=new System.Tuple<string, int>("active", 0), ActualValue=POLCONFIG_READY},
             };
             return PolarityConfigurationParameterItems;
         }
