@@ -230,7 +230,7 @@ namespace TellaRio.ViewModels
             SingleCommandList = new CommandQue();
             // The mediator is shared, so replies for other view models also reach this subscriber
             // unless it filters by source.
-            _mediator = SingeltonMediator.GetGetMediator();  
+            _mediator = SingeltonMediator.GetMediator();  
 
             subscriber2 = new Subscriber2(_mediator, CmdSourceViewModel.ACCESS_LEVEL_DIALOG_VM);
             SingleCommandPublisher = new Subscriber3(_mediator);

@@ -964,7 +964,7 @@ namespace TellaRio.ViewModels
             DeviceSettingsCommandQueue = new CommandQue();
             SingleDeviceSettingsCommandQueue = new CommandQue();
 
-            _mediator = SingeltonMediator.GetGetMediator();
+            _mediator = SingeltonMediator.GetMediator();
             //Publisher
             MultiCommandPublisher = new Subscriber3(_mediator);
             SingleCommandPublisher = new Subscriber3(_mediator);
@@ -1091,7 +1091,7 @@ namespace TellaRio.ViewModels
                 cmdQueSingle = new CommandQue();
                 cmdQueStatus = new CommandQue();
 
-                _mediator = SingeltonMediator.GetGetMediator();
+                _mediator = SingeltonMediator.GetMediator();
                 subscriberSingleQueCommand = new Subscriber1(_mediator, Topic.SINGLE_COMMAND_QUE);
                 CommandQueSubscriber = new Subscriber1(_mediator, Topic.COMMANDS_ACTUALVIEWMODEL);
                 StatusCommandQueSubscriber = new Subscriber1(_mediator, Topic.COMMANDS_STATUS_LASERSPECIFIC);

@@ -322,7 +322,7 @@ namespace TellaRio.ViewModels
             ShifterCommandQue = new CommandQue();
             SingleCommandList = new CommandQue();
 
-            _mediator = SingeltonMediator.GetGetMediator();
+            _mediator = SingeltonMediator.GetMediator();
             subscriber2 = new Subscriber2(_mediator, source);
             MultiCommandPublisher = new Subscriber3(_mediator);
             SingleCommandPublisher = new Subscriber3(_mediator);

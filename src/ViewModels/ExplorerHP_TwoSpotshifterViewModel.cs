@@ -505,7 +505,7 @@ namespace TellaRio.ViewModels
             ShifterCommandQue = new CommandQue();
             SingleCommandList = new CommandQue();
 
-            _mediator = Mediator.Mediator.SingeltonMediator.GetGetMediator();
+            _mediator = Mediator.Mediator.SingeltonMediator.GetMediator();
             subscriber2 = new Subscriber2(_mediator, CmdSourceViewModel.EXPLORER_HP_TWOSPOTSHIFTER_VM);
             MultiCommandPublisher = new Subscriber3(_mediator);
             SingleCommandPublisher = new Subscriber3(_mediator);

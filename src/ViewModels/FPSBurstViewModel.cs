@@ -251,7 +251,7 @@ namespace TellaRio.ViewModels
         public FPSBurstViewModel()
         {
             this.IsPaused = false;  
-            _mediator = SingeltonMediator.GetGetMediator();
+            _mediator = SingeltonMediator.GetMediator();
             subscriber2 = new Subscriber2(_mediator, CmdSourceViewModel.FPS_BURST_SETUP_VM);
             subscriber2.CMD_Response += UpdateFPSBurstCMD;
 

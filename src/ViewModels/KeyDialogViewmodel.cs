@@ -63,7 +63,7 @@ namespace TellaRio.ViewModels
             OkCommand = new RelayCommand((o) => Ok?.Invoke(this, EventArgs.Empty));
             CancelCommand = new RelayCommand((c) => Cancel?.Invoke(this, EventArgs.Empty));
 
-            IMediator mediator = SingeltonMediator.GetGetMediator();
+            IMediator mediator = SingeltonMediator.GetMediator();
             subscriber2 = new Subscriber2(mediator, CmdSourceViewModel.KEYDIALOG_VM);
             SingleCommandPublisher = new Subscriber3(mediator);
             subscriber2.CMD_Response += UpdateKeyDialogCMD;

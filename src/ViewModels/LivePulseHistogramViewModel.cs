@@ -233,7 +233,7 @@ namespace TellaRio.ViewModels
         {
 
             ConfigureTimerForPulseHistory();
-            _mediator = Mediator.Mediator.SingeltonMediator.GetGetMediator();
+            _mediator = Mediator.Mediator.SingeltonMediator.GetMediator();
             subscriber2 = new Subscriber2(_mediator, CmdSourceViewModel.PULSE_HISTOGRAM_VM);
             subscriber2.CMD_Response += new EventHandler<ResponseDetails>(UpdateChartCMD);
             SingleCommandPublisher = new Subscriber3(_mediator);

@@ -1262,7 +1262,7 @@ namespace TellaRio.ViewModels
             // because both setters call Stop on it.
             SHTDelayProgressTimer = new StdTimer();
             ConfigureShutterDelayProgressbarTimer();
-            _mediator = Mediator.Mediator.SingeltonMediator.GetGetMediator();
+            _mediator = Mediator.Mediator.SingeltonMediator.GetMediator();
             subscriber2 = new Subscriber2(_mediator, CmdSourceViewModel.MAINWINDOW_VM);
             subscriber2.CMD_Response += CmdResponseEvent;
             SingleCommandList = new CommandQue();

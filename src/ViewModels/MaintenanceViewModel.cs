@@ -219,7 +219,7 @@ namespace TellaRio.ViewModels
             MaintenanceCommandQue = new CommandQue();
             SingleCommandList = new CommandQue();
 
-            _mediator = SingeltonMediator.GetGetMediator();
+            _mediator = SingeltonMediator.GetMediator();
             SingleCommandPublisher = new Subscriber3(_mediator);
             MultiCommandPublisher = new Subscriber3(_mediator);
             subscriber2 = new Subscriber2(_mediator, CmdSourceViewModel.MAINTENANCE_VM);

@@ -1102,7 +1102,7 @@ namespace TellaRio.ViewModels
 
             SingleCommandList = new CommandQue();
 
-            _mediator = Mediator.Mediator.SingeltonMediator.GetGetMediator();
+            _mediator = Mediator.Mediator.SingeltonMediator.GetMediator();
 
             subscriber2 = new Subscriber2(_mediator, CmdSourceViewModel.DASHBOARD_VM);
             MultiCommandPublisher = new Subscriber3(_mediator);

@@ -133,7 +133,7 @@ namespace TellaRio.ViewModels
         {
             //Timer konfigurieren
             ConfigureSerialTimeOutTimer();
-            _mediator = Mediator.Mediator.SingeltonMediator.GetGetMediator();
+            _mediator = Mediator.Mediator.SingeltonMediator.GetMediator();
             subscriber3 = new Subscriber3(_mediator);
 
             responseDetails = new ResponseDetails();

@@ -1064,7 +1064,7 @@ namespace TellaRio.ViewModels
 
             FillCommandQueue();
 
-            _mediator = SingeltonMediator.GetGetMediator();
+            _mediator = SingeltonMediator.GetMediator();
 
             subscriber2 = new Subscriber2(_mediator, CmdSourceViewModel.DASHBOARD_VM);
 

@@ -580,7 +580,7 @@ namespace TellaRio.ViewModels
 
             this.ShifterCommandQue = new CommandQue();
             this.SingleCommandList = new CommandQue();
-            this._mediator = SingeltonMediator.GetGetMediator();
+            this._mediator = SingeltonMediator.GetMediator();
             this.subscriber2 = new Subscriber2(_mediator, CmdSourceViewModel.RANGER_TWOSPOTSHIFTER_VM);
             this.MultiCommandPublisher = new Subscriber3(_mediator);
             this.SingleCommandPublisher = new Subscriber3(_mediator);

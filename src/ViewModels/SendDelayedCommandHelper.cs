@@ -63,7 +63,7 @@ namespace TellaRio.ViewModels
         private static double bufferedValue;
         private static CmdSourceViewModel bufferedSource;
         private static readonly CommandQue SingleCommandList = new CommandQue();
-        private static readonly Subscriber3 SingleCommandPublisher = new Subscriber3(SingeltonMediator.GetGetMediator());
+        private static readonly Subscriber3 SingleCommandPublisher = new Subscriber3(SingeltonMediator.GetMediator());
 
         /// <summary>
         /// The row whose edit waits to be sent. Polled replies for this row are skipped so they

@@ -759,7 +759,7 @@ namespace TellaRio.ViewModels
             ServiceCommandQue = new CommandQue();
             SingleCommandList = new CommandQue();
             FillCommandQueue();
-            _mediator = SingeltonMediator.GetGetMediator();
+            _mediator = SingeltonMediator.GetMediator();
             subscriber2 = new Subscriber2(_mediator, CmdSourceViewModel.SERVICE_VM);
             MultiCommandPublisher = new Subscriber3(_mediator);
             SingleCommandPublisher = new Subscriber3(_mediator);

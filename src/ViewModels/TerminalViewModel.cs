@@ -77,7 +77,7 @@ namespace TellaRio.ViewModels
         public TerminalViewModel()
         {
             SingleCommandList = new CommandQue();
-            _mediator = SingeltonMediator.GetGetMediator();
+            _mediator = SingeltonMediator.GetMediator();
             subscriber2 = new Subscriber2(_mediator, CmdSourceViewModel.TERMINAL_VM);
             subscriber2.CMD_Response += UpdateTerminalCMD;
             SingleCommandPublisher = new Subscriber3(_mediator);

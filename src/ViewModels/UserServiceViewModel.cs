@@ -51,7 +51,7 @@ namespace TellaRio.ViewModels
                 SystemHourCounterParameterItems = new ObservableCollection<ConfigLaserParameterDataItem>();
             }
 
-            _mediator = SingeltonMediator.GetGetMediator();
+            _mediator = SingeltonMediator.GetMediator();
             subscriber2 = new Subscriber2(_mediator, CmdSourceViewModel.USER_SERVICE_VM);
             subscriber2.CMD_Response += UpdateUserServiceCMD;
 

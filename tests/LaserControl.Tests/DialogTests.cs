@@ -8,7 +8,7 @@ namespace LaserControl.Tests
 {
     public class DialogTests
     {
-        private readonly IMediator mediator = SingeltonMediator.GetGetMediator();
+        private readonly IMediator mediator = SingeltonMediator.GetMediator();
         private readonly List<CommandQue> sent = new List<CommandQue>();
 
         public DialogTests()

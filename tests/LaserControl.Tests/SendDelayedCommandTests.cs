@@ -24,7 +24,7 @@ namespace LaserControl.Tests
         private static Task<string[]> NextSingleQueue()
         {
             var published = new TaskCompletionSource<string[]>();
-            new Subscriber1(SingeltonMediator.GetGetMediator(), Topic.SINGLE_COMMAND_QUE).CMD_Queue_Single +=
+            new Subscriber1(SingeltonMediator.GetMediator(), Topic.SINGLE_COMMAND_QUE).CMD_Queue_Single +=
                 (s, q) => published.TrySetResult(q.CMD_List.Select(c => $"{c.Type} {c.CmdU}{c.CMDParam}").ToArray());
             return published.Task.WaitAsync(TimeSpan.FromSeconds(2));
         }

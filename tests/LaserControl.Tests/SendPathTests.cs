@@ -11,7 +11,7 @@ namespace LaserControl.Tests
         [Fact]
         public void ReplyReachesOnlyTheViewModelThatAsked()
         {
-            var mediator = SingeltonMediator.GetGetMediator();
+            var mediator = SingeltonMediator.GetMediator();
             var got = new List<CmdSourceViewModel>();
             foreach (var vm in new[] { CmdSourceViewModel.MAINWINDOW_VM, CmdSourceViewModel.SERVICE_VM, CmdSourceViewModel.CONNECTIONS_VM })
                 new Subscriber2(mediator, vm).CMD_Response += (s, r) => got.Add(vm);

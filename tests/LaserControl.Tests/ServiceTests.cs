@@ -16,7 +16,7 @@ namespace LaserControl.Tests
         {
             SingletonSystemStatus.GetSystemStatusInstance().SetLaserClass(eLaserClass.RANGER);
             SingletonCmdList.GetCmdListInstance().FillList(eLaserClass.RANGER);
-            new Subscriber1(SingeltonMediator.GetGetMediator(), Topic.SINGLE_COMMAND_QUE).CMD_Queue_Single += (s, q) => sent.Add(q.DeepCopy());
+            new Subscriber1(SingeltonMediator.GetMediator(), Topic.SINGLE_COMMAND_QUE).CMD_Queue_Single += (s, q) => sent.Add(q.DeepCopy());
             service = new ServiceViewModel();
         }
 
@@ -24,7 +24,7 @@ namespace LaserControl.Tests
             Enumerable.Range(0, queue.Count()).Select(i => queue.ReadIndex(i).CmdU).ToArray();
 
         private void Reply(string request, string response) =>
-            new Subscriber3(SingeltonMediator.GetGetMediator()).PublishReponseDetails(
+            new Subscriber3(SingeltonMediator.GetMediator()).PublishReponseDetails(
                 new ResponseDetails { RequestCMD = request, ResponseCMD = response }, CmdSourceViewModel.SERVICE_VM);
 
         [Fact]

@@ -40,7 +40,7 @@ namespace LaserControl.Tests
         public async Task TypedCommandGoesOutTaggedAndItsRepliesFillTheRow()
         {
             var terminal = await EoneTerminal("USER");
-            var mediator = SingeltonMediator.GetGetMediator();
+            var mediator = SingeltonMediator.GetMediator();
             CommandQue sent = null;
             new Subscriber1(mediator, Topic.SINGLE_COMMAND_QUE).CMD_Queue_Single += (s, q) => sent = q.DeepCopy();
             SendedCommand passedOn = null;

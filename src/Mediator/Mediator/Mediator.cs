@@ -289,7 +289,7 @@ namespace TellaRio.Mediator.Mediator
         /// Every caller must go through this method to share one set of subscriber lists; a second
         /// ConcreteMediator would have lists no publisher reaches.
         /// </summary>
-        internal static IMediator GetGetMediator()
+        internal static IMediator GetMediator()
         {
             if (_instance == null)
             {
