@@ -995,9 +995,9 @@ namespace TellaRio.ViewModels
         {
             // After the reversed copy in UpdateSingleCMDQueue, this status query with the feedback
             // reference is added after the set command, so its result follows the set.
-            SingleDeviceSettingsCommandQueue.Add(0, CmdSourceViewModel.CONNECTIONS_VM, FeedbackReferenz.SetBootParset, Cmdl.GetCmd(eCMD.GET_SERIAL_COMMAND_STATUS));
-            SingleDeviceSettingsCommandQueue.Add(0, CmdSourceViewModel.CONNECTIONS_VM, null, Cmdl.GetCmd(eCMD.GET_BOOT_SET));
-            SingleDeviceSettingsCommandQueue.Add(0, CmdSourceViewModel.CONNECTIONS_VM, null, Cmdl.SetCmdPar(eCMD.SET_BOOT_SET, Convert.ToString(SetBootParsetNO) ?? ""));
+            SingleDeviceSettingsCommandQueue.Add(ShowOn.ALL_PAGES, CmdSourceViewModel.CONNECTIONS_VM, FeedbackReferenz.SetBootParset, Cmdl.GetCmd(eCMD.GET_SERIAL_COMMAND_STATUS));
+            SingleDeviceSettingsCommandQueue.Add(ShowOn.ALL_PAGES, CmdSourceViewModel.CONNECTIONS_VM, null, Cmdl.GetCmd(eCMD.GET_BOOT_SET));
+            SingleDeviceSettingsCommandQueue.Add(ShowOn.ALL_PAGES, CmdSourceViewModel.CONNECTIONS_VM, null, Cmdl.SetCmdPar(eCMD.SET_BOOT_SET, Convert.ToString(SetBootParsetNO) ?? ""));
             SingleCommandPublisher.PublishCommandQue(SingleDeviceSettingsCommandQueue, Topic.SINGLE_COMMAND_QUE);
             // Cleared after publishing because this one queue object is reused by every one-off
             // request.
@@ -1007,8 +1007,8 @@ namespace TellaRio.ViewModels
         {
             // Same order rule as in SetBootParset: the status query ends up behind the store
             // command.
-            SingleDeviceSettingsCommandQueue.Add(0, CmdSourceViewModel.CONNECTIONS_VM, FeedbackReferenz.StoreParset, Cmdl.GetCmd(eCMD.GET_SERIAL_COMMAND_STATUS));
-            SingleDeviceSettingsCommandQueue.Add(0, CmdSourceViewModel.CONNECTIONS_VM, null, Cmdl.SetCmdPar(eCMD.SET_STORE_DATA, StoreParsetNO.ToString()));
+            SingleDeviceSettingsCommandQueue.Add(ShowOn.ALL_PAGES, CmdSourceViewModel.CONNECTIONS_VM, FeedbackReferenz.StoreParset, Cmdl.GetCmd(eCMD.GET_SERIAL_COMMAND_STATUS));
+            SingleDeviceSettingsCommandQueue.Add(ShowOn.ALL_PAGES, CmdSourceViewModel.CONNECTIONS_VM, null, Cmdl.SetCmdPar(eCMD.SET_STORE_DATA, StoreParsetNO.ToString()));
             SingleCommandPublisher.PublishCommandQue(SingleDeviceSettingsCommandQueue, Topic.SINGLE_COMMAND_QUE);
             SingleDeviceSettingsCommandQueue.ClearAll();
         }
@@ -1016,22 +1016,22 @@ namespace TellaRio.ViewModels
         {
             // Same order rule as in SetBootParset: the status query ends up behind the load
             // command.
-            SingleDeviceSettingsCommandQueue.Add(0, CmdSourceViewModel.CONNECTIONS_VM, FeedbackReferenz.SetLoadParset, Cmdl.GetCmd(eCMD.GET_SERIAL_COMMAND_STATUS));
-            SingleDeviceSettingsCommandQueue.Add(0, CmdSourceViewModel.CONNECTIONS_VM, null, Cmdl.GetCmd(eCMD.GET_ACT_USER_PARSET));
-            SingleDeviceSettingsCommandQueue.Add(0, CmdSourceViewModel.CONNECTIONS_VM, null, Cmdl.SetCmdPar(eCMD.SET_LOAD_DATA, SetLoadParsetNo.ToString() ?? ""));
+            SingleDeviceSettingsCommandQueue.Add(ShowOn.ALL_PAGES, CmdSourceViewModel.CONNECTIONS_VM, FeedbackReferenz.SetLoadParset, Cmdl.GetCmd(eCMD.GET_SERIAL_COMMAND_STATUS));
+            SingleDeviceSettingsCommandQueue.Add(ShowOn.ALL_PAGES, CmdSourceViewModel.CONNECTIONS_VM, null, Cmdl.GetCmd(eCMD.GET_ACT_USER_PARSET));
+            SingleDeviceSettingsCommandQueue.Add(ShowOn.ALL_PAGES, CmdSourceViewModel.CONNECTIONS_VM, null, Cmdl.SetCmdPar(eCMD.SET_LOAD_DATA, SetLoadParsetNo.ToString() ?? ""));
             SingleCommandPublisher.PublishCommandQue(SingleDeviceSettingsCommandQueue, Topic.SINGLE_COMMAND_QUE);
             SingleDeviceSettingsCommandQueue.ClearAll();
         }
         private void TriggerMainViewStatusUpdate()
         {
-            SingleDeviceSettingsCommandQueue.Add(0, CmdSourceViewModel.MAINWINDOW_VM, null, Cmdl.GetCmd(eCMD.GET_OPERATION_CONDITION_STATUS));
-            SingleDeviceSettingsCommandQueue.Add(0, CmdSourceViewModel.MAINWINDOW_VM, null, Cmdl.GetCmd(eCMD.GET_EVENT_CONDITION_STATUS));
+            SingleDeviceSettingsCommandQueue.Add(ShowOn.ALL_PAGES, CmdSourceViewModel.MAINWINDOW_VM, null, Cmdl.GetCmd(eCMD.GET_OPERATION_CONDITION_STATUS));
+            SingleDeviceSettingsCommandQueue.Add(ShowOn.ALL_PAGES, CmdSourceViewModel.MAINWINDOW_VM, null, Cmdl.GetCmd(eCMD.GET_EVENT_CONDITION_STATUS));
             SingleCommandPublisher.PublishCommandQue(SingleDeviceSettingsCommandQueue, Topic.SINGLE_COMMAND_QUE);
             SingleDeviceSettingsCommandQueue.ClearAll();
         }
         private void TriggerSignalStatusUpdate()
         {
-            SingleDeviceSettingsCommandQueue.Add(0, CmdSourceViewModel.CONNECTIONS_VM, null, Cmdl.GetCmd(eCMD.GET_APORT_PIN_STATUS_BYTE));
+            SingleDeviceSettingsCommandQueue.Add(ShowOn.ALL_PAGES, CmdSourceViewModel.CONNECTIONS_VM, null, Cmdl.GetCmd(eCMD.GET_APORT_PIN_STATUS_BYTE));
             SingleCommandPublisher.PublishCommandQue(SingleDeviceSettingsCommandQueue, Topic.SINGLE_COMMAND_QUE);
             SingleDeviceSettingsCommandQueue.ClearAll();
         }
@@ -1052,26 +1052,26 @@ namespace TellaRio.ViewModels
         private void FillCommandQueue()
         {
             //common
-            DeviceSettingsCommandQueue.Add(0, CmdSourceViewModel.CONNECTIONS_VM, null, Cmdl.GetCmd(eCMD.GET_FAN_SPEED_PERCENT));
-            DeviceSettingsCommandQueue.Add(0, CmdSourceViewModel.CONNECTIONS_VM, null, Cmdl.GetCmd(eCMD.GET_APORT_PIN_STATUS_BYTE));
-            DeviceSettingsCommandQueue.Add(0, CmdSourceViewModel.CONNECTIONS_VM, null, Cmdl.GetCmd(eCMD.GET_TEMP_BASR_OR_HOUSING));
+            DeviceSettingsCommandQueue.Add(ShowOn.ALL_PAGES, CmdSourceViewModel.CONNECTIONS_VM, null, Cmdl.GetCmd(eCMD.GET_FAN_SPEED_PERCENT));
+            DeviceSettingsCommandQueue.Add(ShowOn.ALL_PAGES, CmdSourceViewModel.CONNECTIONS_VM, null, Cmdl.GetCmd(eCMD.GET_APORT_PIN_STATUS_BYTE));
+            DeviceSettingsCommandQueue.Add(ShowOn.ALL_PAGES, CmdSourceViewModel.CONNECTIONS_VM, null, Cmdl.GetCmd(eCMD.GET_TEMP_BASR_OR_HOUSING));
         }
         private void PublishCommandQueueOnce()
         {
             // device specific stuff
             foreach (var item in PolarityConfigurationItems)
             {
-                SingleDeviceSettingsCommandQueue.Add(0, CmdSourceViewModel.CONNECTIONS_VM, null, Cmdl.GetCmd(eCMD.GET_APORT_POLARITY_PIN), item.Name);
+                SingleDeviceSettingsCommandQueue.Add(ShowOn.ALL_PAGES, CmdSourceViewModel.CONNECTIONS_VM, null, Cmdl.GetCmd(eCMD.GET_APORT_POLARITY_PIN), item.Name);
             }
-            SingleDeviceSettingsCommandQueue.Add(0, CmdSourceViewModel.CONNECTIONS_VM, null, Cmdl.GetCmd(eCMD.GET_APORT_PIN_STATUS_BYTE));
+            SingleDeviceSettingsCommandQueue.Add(ShowOn.ALL_PAGES, CmdSourceViewModel.CONNECTIONS_VM, null, Cmdl.GetCmd(eCMD.GET_APORT_PIN_STATUS_BYTE));
             // first get all values and then update rows, not possible if done in commanque
-            SingleDeviceSettingsCommandQueue.Add(0, CmdSourceViewModel.CONNECTIONS_VM, null, Cmdl.GetCmd(eCMD.GET_ACT_USER_PARSET));
-            SingleDeviceSettingsCommandQueue.Add(0, CmdSourceViewModel.CONNECTIONS_VM, null, Cmdl.GetCmd(eCMD.GET_BOOT_SET));
-            SingleDeviceSettingsCommandQueue.Add(0, CmdSourceViewModel.CONNECTIONS_VM, null, Cmdl.GetCmd(eCMD.GET_FAN_OPERATION_MODE));
-            SingleDeviceSettingsCommandQueue.Add(0, CmdSourceViewModel.CONNECTIONS_VM, null, Cmdl.GetCmd(eCMD.GET_TEMP_BASR_OR_HOUSING));
-            SingleDeviceSettingsCommandQueue.Add(0, CmdSourceViewModel.CONNECTIONS_VM, null, Cmdl.GetCmd(eCMD.GET_FAN_OPERATION_VOLTAGE));
-            SingleDeviceSettingsCommandQueue.Add(0, CmdSourceViewModel.CONNECTIONS_VM, null, Cmdl.GetCmd(eCMD.GET_FAN_TEMP_SETPOINT));
-            SingleDeviceSettingsCommandQueue.Add(0, CmdSourceViewModel.CONNECTIONS_VM, null, Cmdl.GetCmd(eCMD.GET_AUTO_ON));
+            SingleDeviceSettingsCommandQueue.Add(ShowOn.ALL_PAGES, CmdSourceViewModel.CONNECTIONS_VM, null, Cmdl.GetCmd(eCMD.GET_ACT_USER_PARSET));
+            SingleDeviceSettingsCommandQueue.Add(ShowOn.ALL_PAGES, CmdSourceViewModel.CONNECTIONS_VM, null, Cmdl.GetCmd(eCMD.GET_BOOT_SET));
+            SingleDeviceSettingsCommandQueue.Add(ShowOn.ALL_PAGES, CmdSourceViewModel.CONNECTIONS_VM, null, Cmdl.GetCmd(eCMD.GET_FAN_OPERATION_MODE));
+            SingleDeviceSettingsCommandQueue.Add(ShowOn.ALL_PAGES, CmdSourceViewModel.CONNECTIONS_VM, null, Cmdl.GetCmd(eCMD.GET_TEMP_BASR_OR_HOUSING));
+            SingleDeviceSettingsCommandQueue.Add(ShowOn.ALL_PAGES, CmdSourceViewModel.CONNECTIONS_VM, null, Cmdl.GetCmd(eCMD.GET_FAN_OPERATION_VOLTAGE));
+            SingleDeviceSettingsCommandQueue.Add(ShowOn.ALL_PAGES, CmdSourceViewModel.CONNECTIONS_VM, null, Cmdl.GetCmd(eCMD.GET_FAN_TEMP_SETPOINT));
+            SingleDeviceSettingsCommandQueue.Add(ShowOn.ALL_PAGES, CmdSourceViewModel.CONNECTIONS_VM, null, Cmdl.GetCmd(eCMD.GET_AUTO_ON));
             //kept to refresh values after commands sent from the terminal
             UpdateCommandsQueue = SingleDeviceSettingsCommandQueue.DeepCopy();
             SingleCommandPublisher.PublishCommandQue(SingleDeviceSettingsCommandQueue, Topic.SINGLE_COMMAND_QUE);
@@ -1210,7 +1210,7 @@ namespace TellaRio.ViewModels
             cmdQueStatus.ClearAll();
             cmdQue.ClearAll();
             myPort.WaitForResponse(false);
-            cmdQue.Add(0, CmdSourceViewModel.MAINWINDOW_VM, 1, new CMD_Result("*idn?", "*idn?"));        }
+            cmdQue.Add(ShowOn.ALL_PAGES, CmdSourceViewModel.MAINWINDOW_VM, 1, new CMD_Result("*idn?", "*idn?"));        }
         private void OnCommandProcessed(object sender, EventArgs e)
         {
             //Helper function to ensure command spacing of 300ms  
