@@ -1411,11 +1411,11 @@ namespace TellaRio.ViewModels
                     });
                     break;
                 case "HEAD:FANCONT:PVOLT?":
-                    float fanSpeedPercentage = 0f;
-                    float.TryParse(CutUnit(e.ResponseCMD), out fanSpeedPercentage);
+                    float fanVoltage = 0f;
+                    float.TryParse(CutUnit(e.ResponseCMD), out fanVoltage);
                     DispatcherHelper.ExecuteOnUIThread(() =>
                     {
-                        laserParameterService.UpdateCollectionActualValue(FanParameterItems, "Fan voltage", fanSpeedPercentage);
+                        laserParameterService.UpdateCollectionActualValue(FanParameterItems, "Fan voltage", fanVoltage);
                     });
                     break;
                 case "HEAD:FANCONT:TEMP?":
