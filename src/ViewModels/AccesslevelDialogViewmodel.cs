@@ -187,7 +187,7 @@ namespace TellaRio.ViewModels
 
         private void UnlockServiceMode(object obj)
         {
-            // This id string must match the literal checked in UpdateKeyDialogCMD and
+            // This id string must match the literal checked in UpdateAccesslevelDialogCMD and
             // TranslateSerialCmdSTSForKeyOperations, or the reply is dropped.
             object id = "SwitchToServiceModeCMD";
 
@@ -237,7 +237,7 @@ namespace TellaRio.ViewModels
 
             // The handler is attached before GetUserModeStateInit sends, so a reply to the startup
             // query cannot arrive unhandled.
-            subscriber2.CMD_Response += UpdateKeyDialogCMD;
+            subscriber2.CMD_Response += UpdateAccesslevelDialogCMD;
 
             SendSwitchToUserMode = new RelayCommand(SwitchToUserMode);
             SendCodeToEnterServiceMode = new RelayCommand(UnlockServiceMode);
@@ -291,7 +291,7 @@ namespace TellaRio.ViewModels
         /// Handles replies by request text: "USER?" sets the access state, "STAT:COND:CMD?" sets
         /// LockFeedback for the two tagged switch commands. Other replies are ignored.
         /// </summary>
-        void UpdateKeyDialogCMD(object? sender, ResponseDetails e)
+        void UpdateAccesslevelDialogCMD(object? sender, ResponseDetails e)
         {
             uint lCMD_STS;
 
